@@ -1,0 +1,56 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+public class BackButtonController : MonoBehaviour
+{
+	void Start ()
+	{
+		if(Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer)
+		{
+			gameObject.SetActive(false);
+		}
+		else
+		{
+			layout();
+
+			GetComponent<Button>().onClick.AddListener(() => { 
+				SceneManager.LoadScene(0);
+			});
+		}
+	}
+
+	void layout ()
+	{
+		var b = 0.014880952f;
+		float val = -(b * Screen.height);
+		var heightVal = 0.04761905f * Screen.height;
+
+		if(heightVal < 32f)
+		{
+			heightVal = 32f;
+		}
+
+		GetComponent<RectTransform>().sizeDelta = new Vector2(heightVal, heightVal);
+		GetComponent<RectTransform>().anchoredPosition3D = new Vector3(-val, val, 0);
+	}
+
+
+	void Update ()
+	{
+		if(Application.platform != RuntimePlatform.Android && Application.platform != RuntimePlatform.IPhonePlayer)
+		{
+			float height = 0.04761905f * Screen.height;
+
+			if(height < 32f)
+			{
+				height = 32f;
+			}
+
+			if(GetComponent<RectTransform>().rect.width != height)
+			{
+				layout();
+			}
+		}
+	}
+}
