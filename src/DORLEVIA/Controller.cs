@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using LitJson;
 using UnityEngine.EventSystems;
 using UnityEngine.Video;
-using keenlove;
+using almevel;
 
 public class Controller : MonoBehaviour
 {
@@ -178,7 +178,7 @@ public class Controller : MonoBehaviour
             {
                 resPath = "xitong/nvxing";
             }
-            KeenLove.LoadResourcesAsync<GameObject>(resPath, delegate (float f, Object obj, ResourceRequest rr)
+            AlmeVel.LoadResourcesAsync<GameObject>(resPath, delegate (float f, Object obj, ResourceRequest rr)
             {
                 if (obj)
                 {
@@ -190,7 +190,7 @@ public class Controller : MonoBehaviour
 
                     // Female_Body_Skin  皮肤
 
-                    KeenLove.Each(CurrentModelObject, true, delegate (KeenLove.EachResult er)
+                    AlmeVel.Each(CurrentModelObject, true, delegate (AlmeVel.EachResult er)
                     {
                         MeshRenderer mr = er.item.GetComponent<MeshRenderer>();
                         if (mr)
@@ -236,7 +236,7 @@ public class Controller : MonoBehaviour
 
 
 
-            KeenLove.Each(CurrentModelObject, true, delegate (KeenLove.EachResult er)
+            AlmeVel.Each(CurrentModelObject, true, delegate (AlmeVel.EachResult er)
             {
                 MeshRenderer mr = er.item.GetComponent<MeshRenderer>();
                 if (mr && er.item.transform.name != "皮肤" && !er.item.name.StartsWith("Box")) // 只给 有模型材质的物体 添加一个碰撞器组件
@@ -309,7 +309,7 @@ public class Controller : MonoBehaviour
 
                             if (currentWaitSelectObject.name == Pifu_skin)
                             {
-                                KeenLove.Each(skin.gameObject, true, delegate (KeenLove.EachResult er)
+                                AlmeVel.Each(skin.gameObject, true, delegate (AlmeVel.EachResult er)
                                 {
                                     MeshRenderer mr = er.item.GetComponent<MeshRenderer>();
                                     if (mr)
@@ -329,7 +329,7 @@ public class Controller : MonoBehaviour
 
                         if (currentWaitSelectObject.name == Pifu_skin)
                         {
-                            KeenLove.Each(skin.gameObject, true, delegate (KeenLove.EachResult er)
+                            AlmeVel.Each(skin.gameObject, true, delegate (AlmeVel.EachResult er)
                             {
                                 MeshRenderer mr = er.item.GetComponent<MeshRenderer>();
                                 if (mr)
@@ -370,7 +370,7 @@ public class Controller : MonoBehaviour
 
                         if (currentWaitSelectObject.name == Pifu_skin)
                         {
-                            KeenLove.Each(skin.gameObject, true, delegate (KeenLove.EachResult er)
+                            AlmeVel.Each(skin.gameObject, true, delegate (AlmeVel.EachResult er)
                             {
                                 MeshRenderer mr = er.item.GetComponent<MeshRenderer>();
                                 if (mr)
@@ -415,7 +415,7 @@ public class Controller : MonoBehaviour
                         }
                         if (currentWaitSelectObject.name == Pifu_skin)
                         {
-                            KeenLove.Each(skin.gameObject, true, delegate (KeenLove.EachResult er)
+                            AlmeVel.Each(skin.gameObject, true, delegate (AlmeVel.EachResult er)
                             {
                                 MeshRenderer mr = er.item.GetComponent<MeshRenderer>();
                                 if (mr)
@@ -450,7 +450,7 @@ public class Controller : MonoBehaviour
 
             // pos => 2d pos, pos2 => 3d pos
             Vector2 pos = new Vector2(Input.mousePosition.x, Input.mousePosition.y);
-            Vector3 pos2 = Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, KeenLove.Instance.ScreenzToWorldz(Camera.main, Controller.Instance.body.transform.position.z)));
+            Vector3 pos2 = Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, AlmeVel.Instance.ScreenzToWorldz(Camera.main, Controller.Instance.body.transform.position.z)));
 
             string str1 = "鼠标位置:" + pos;
             string str2 = "模型位置:" + Controller.Instance.body.transform.position;
@@ -706,7 +706,7 @@ public class Controller : MonoBehaviour
 
 
             // 2. 把屏幕中心点 的2d坐标转换成 world点中心.. 同时设置 正在捏的 点的位置为这个中心位置
-            pinchObj.transform.position = Camera.main.ScreenToWorldPoint(new Vector3(screenPinchCenterPos.x, screenPinchCenterPos.y, KeenLove.Instance.ScreenzToWorldz(Camera.main, body.transform.position.z)));
+            pinchObj.transform.position = Camera.main.ScreenToWorldPoint(new Vector3(screenPinchCenterPos.x, screenPinchCenterPos.y, AlmeVel.Instance.ScreenzToWorldz(Camera.main, body.transform.position.z)));
 
 
 
@@ -744,7 +744,7 @@ public class Controller : MonoBehaviour
             Vector3 posPt = Camera.main.WorldToScreenPoint(body.transform.position);
             Vector3 realpos = posPt + deltaScreenPinchObjectPos;
 
-            body.transform.position = Camera.main.ScreenToWorldPoint(new Vector3(realpos.x, realpos.y,KeenLove.Instance.ScreenzToWorldz(Camera.main, body.transform.position.z))); // (屏幕2d转世界3d)   (3d人体的位置转换为屏幕2d位置之后在z的高度...)
+            body.transform.position = Camera.main.ScreenToWorldPoint(new Vector3(realpos.x, realpos.y,AlmeVel.Instance.ScreenzToWorldz(Camera.main, body.transform.position.z))); // (屏幕2d转世界3d)   (3d人体的位置转换为屏幕2d位置之后在z的高度...)
         }
 
 
@@ -816,7 +816,7 @@ public class Controller : MonoBehaviour
                         {
                             GameObject skin = body.transform.Find("皮肤").gameObject;
 
-                            KeenLove.Each(skin, true, delegate (KeenLove.EachResult er)
+                            AlmeVel.Each(skin, true, delegate (AlmeVel.EachResult er)
                             {
                                 MeshRenderer mr = er.item.GetComponent<MeshRenderer>();
                                 if (mr)
@@ -865,7 +865,7 @@ public class Controller : MonoBehaviour
                 {
                     GameObject skin = body.transform.Find("皮肤").gameObject;
 
-                    KeenLove.Each(skin, true, delegate (KeenLove.EachResult er)
+                    AlmeVel.Each(skin, true, delegate (AlmeVel.EachResult er)
                     {
                         MeshRenderer mr = er.item.GetComponent<MeshRenderer>();
                         if (mr)
@@ -927,7 +927,7 @@ public class Controller : MonoBehaviour
                         {
                             GameObject skin = body.transform.Find("皮肤").gameObject;
 
-                            KeenLove.Each(skin, true, delegate (KeenLove.EachResult er)
+                            AlmeVel.Each(skin, true, delegate (AlmeVel.EachResult er)
                             {
                                 MeshRenderer mr = er.item.GetComponent<MeshRenderer>();
                                 if (mr)
@@ -1009,7 +1009,7 @@ public class Controller : MonoBehaviour
                             ppc.ModelCenterPosImage.transform.position = rotatepos;
                         }
 
-                        CurrentRotatePos = Camera.main.ScreenToWorldPoint(new Vector3(rotatepos.x, rotatepos.y, KeenLove.Instance.ScreenzToWorldz(Camera.main, (ppc.maxz - ppc.minz) / 2 + ppc.minz)));
+                        CurrentRotatePos = Camera.main.ScreenToWorldPoint(new Vector3(rotatepos.x, rotatepos.y, AlmeVel.Instance.ScreenzToWorldz(Camera.main, (ppc.maxz - ppc.minz) / 2 + ppc.minz)));
                     }
 
                 }
@@ -1067,7 +1067,7 @@ public class Controller : MonoBehaviour
                 ppc.ModelCenterPosImage.transform.position = rotatepos;
             }
 
-            CurrentRotatePos = Camera.main.ScreenToWorldPoint(new Vector3(rotatepos.x, rotatepos.y, KeenLove.Instance.ScreenzToWorldz(Camera.main, (ppc.maxz - ppc.minz) / 2 + ppc.minz)));
+            CurrentRotatePos = Camera.main.ScreenToWorldPoint(new Vector3(rotatepos.x, rotatepos.y, AlmeVel.Instance.ScreenzToWorldz(Camera.main, (ppc.maxz - ppc.minz) / 2 + ppc.minz)));
         }
 
     }

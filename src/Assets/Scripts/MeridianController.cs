@@ -3228,7 +3228,7 @@ public class MeridianController : MonoBehaviour
             {
                 if (AllSelectableMeridianList.Contains(obj.name))
                 {
-                    PopPanelController popPanelController = InfoImage.gameObject.GetComponent<PopPanelController>();
+                    popPanelController = InfoImage.gameObject.GetComponent<PopPanelController>();
 
                     popPanelController.Title_1.text = obj.name;
                     popPanelController.Info_1.text = "信息正在完善中...";
@@ -3247,7 +3247,7 @@ public class MeridianController : MonoBehaviour
             {
                 if (AllSelectablePointsList.Contains(obj.name))
                 {
-                    PopPanelController popPanelController = InfoImage.gameObject.GetComponent<PopPanelController>();
+                    popPanelController = InfoImage.gameObject.GetComponent<PopPanelController>();
 
                     popPanelController.Title_1.text = obj.name;
                     popPanelController.Info_1.text = "信息正在完善中...";

@@ -1,0 +1,79 @@
+// 首页（H1-H3）与启动画面（L1）
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Meridian.Tests
+{
+	public class HomeTests
+	{
+		[Fact]
+		public void H1_TilesOpenTheViewersAndTheMorePanelSlidesInAndOut ()
+		{
+			Play.Start ("home");
+			Play.Do ("click 更多", "wait 1");
+			Assert.Contains ("更多精彩内容", Play.Screen ());
+			Play.Do ("click 关闭", "wait 1");
+			Assert.False (Play.Find ("Canvas").transform.Find ("MorePanel").gameObject.activeSelf);
+
+			Play.Do ("click 妇产科讲解", "frames 1");
+			Assert.Equal ("1", Player.ActiveScene);
+			Assert.Equal ("妇产科讲解", Play.Find ("noDestory").GetComponent<NoDestoryController> ().SwitchName);
+
+			Play.Start ("home");
+			Play.Do ("click 中医穴位经络", "frames 1");
+			Assert.Equal ("2", Player.ActiveScene);
+		}
+
+		[Fact]
+		public void H2_WheelAndScrollBarMoveTheTilesAndLayoutFollowsTheScreen ()
+		{
+			Play.Start ("home");
+			var content = (RectTransform)Play.Find ("ContentPanel").transform;
+			var scroll = (RectTransform)Play.Find ("ScrollPanel").transform;
+			float width = scroll.rect.width;
+			Play.Find ("Canvas").SendMessage ("SetScreenSize", "1280-800");
+			Assert.Equal (800, Screen.height);
+			Play.Do ("resize 1080 500");
+			Assert.True (scroll.rect.height < 420);
+
+			float top = content.anchoredPosition.y;
+			Play.Do ("mouse 400 300", "scroll -3");
+			Assert.True (content.anchoredPosition.y > top + 20);
+
+			var slider = ((RectTransform)Play.Find ("ScrollBarSliderIamge").transform).ScreenRect.center;
+			Play.Do ($"drag {slider.x} {slider.y} {slider.x} {slider.y + 200}");
+			Assert.Equal (0, content.anchoredPosition.y, 1);
+
+			Play.Do ("resize 1600 900");
+			Assert.True (scroll.rect.width > width);
+		}
+
+		[Fact]
+		public void H3_HoveringTheLogoShowsTheCursorImageAndAClickOpensTheCompanySite ()
+		{
+			Play.Start ("home");
+			var logo = ((RectTransform)Play.Find ("IcoButton").transform).ScreenRect.center;
+			Play.Do ($"mouse {logo.x} {logo.y}");
+			Assert.False (Cursor.visible);
+			Assert.NotNull (Play.Find ("CursorIamge"));
+			Play.Do ("down 0", "up 0");
+			Assert.Contains ("[OpenURL] http://company.example", Play.Output.ToString ());
+			Play.Do ("mouse 540 300");
+			Assert.True (Cursor.visible);
+			Assert.Null (Play.Find ("CursorIamge"));
+		}
+
+		[Fact]
+		public void L1_SplashFadesInAndOutThenLoadsTheMeridianScene ()
+		{
+			Play.Start ("splash");
+			var img = Play.Find ("Img").GetComponent<Image> ();
+			float first = img.color.a;
+			Play.Do ("wait 0.5");
+			Assert.True (img.color.a > first);
+			Play.Do ("wait 1.6");
+			Assert.Equal ("meridian", Player.ActiveScene);
+		}
+	}
+}
