@@ -1192,7 +1192,7 @@ public class MeridianController : MonoBehaviour
             }
             else
             {
-                t.color = new Color(1, 1, 1);
+                t.color = TextNormalColor;
 
                 var meridian = modelObject.transform.Find("经络");
                 meridian.gameObject.SetActive(false);
@@ -3712,7 +3712,7 @@ public class MeridianController : MonoBehaviour
         }
         isMouseScoll = true;
         float scrollScale = 1;
-        if (Application.platform != RuntimePlatform.Android ||
+        if (Application.platform != RuntimePlatform.Android &&
             Application.platform != RuntimePlatform.IPhonePlayer)
         {
             scrollScale = 10;

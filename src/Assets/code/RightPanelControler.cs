@@ -126,7 +126,7 @@ public class RightPanelControler : MonoBehaviour
 
 	void multipleChoiceOnClick()
 	{
-		if (!Controller.Instance.PopupPanel.activeSelf)
+		if (Controller.Instance.PopupPanel.activeSelf)
 		{
 			Controller.Instance.PopupPanel.SetActive (false);
 		}
@@ -150,7 +150,7 @@ public class RightPanelControler : MonoBehaviour
 
 	void showHided()
 	{
-		if (!Controller.Instance.PopupPanel.activeSelf)
+		if (Controller.Instance.PopupPanel.activeSelf)
 		{
 			Controller.Instance.PopupPanel.SetActive (false);
 		}
@@ -212,7 +212,7 @@ public class RightPanelControler : MonoBehaviour
 	void brushOnClick()
 	{
 		Debug.Log ("===> " + BrushButton.name);
-		if (!Controller.Instance.PopupPanel.activeSelf)
+		if (Controller.Instance.PopupPanel.activeSelf)
 		{
 			Controller.Instance.PopupPanel.SetActive (false);
 		}
@@ -277,7 +277,7 @@ public class RightPanelControler : MonoBehaviour
 	public void searchOnClick()
 	{
 		Debug.Log ("===> " + SearchButton.name);
-		if (!Controller.Instance.PopupPanel.activeSelf)
+		if (Controller.Instance.PopupPanel.activeSelf)
 		{
 			Controller.Instance.PopupPanel.SetActive (false);
 		}
@@ -465,7 +465,7 @@ public class RightPanelControler : MonoBehaviour
 	void splitOnClick()
 	{
 		Debug.Log ("===> " + SplitButton.name);
-		if (!Controller.Instance.PopupPanel.activeSelf)
+		if (Controller.Instance.PopupPanel.activeSelf)
 		{
 			Controller.Instance.PopupPanel.SetActive (false);
 		}
@@ -547,7 +547,7 @@ public class RightPanelControler : MonoBehaviour
 
 	public void showAll()
 	{
-		if (!Controller.Instance.PopupPanel.activeSelf)
+		if (Controller.Instance.PopupPanel.activeSelf)
 		{
 			Controller.Instance.PopupPanel.SetActive (false);
 		}
@@ -697,7 +697,7 @@ public class RightPanelControler : MonoBehaviour
 
 	void undo()
 	{
-		if (!Controller.Instance.PopupPanel.activeSelf)
+		if (Controller.Instance.PopupPanel.activeSelf)
 		{
 			Controller.Instance.PopupPanel.SetActive (false);
 		}

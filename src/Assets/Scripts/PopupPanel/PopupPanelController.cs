@@ -297,7 +297,7 @@ public class PopupPanelController : MonoBehaviour
                 }
                 else if(tapName.Contains("受精") || tapName == "生殖系统")
                 {
-                    index = 5;
+                    index = 4;
                     vp.clip = Controller.Instance.VideoClips[4];
                 
                 }

@@ -73,7 +73,7 @@ public class ErrPanelController : MonoBehaviour
     void Update()
     {
         RectTransform rect = GetComponent<RectTransform>();
-        float fb = Screen.height - FuncButtonController.Instance.GetComponent<RectTransform>().rect.width;
+        float fb = Screen.width - FuncButtonController.Instance.GetComponent<RectTransform>().rect.width;
         float sb= MeridianController.Instance.BtsjButton.GetComponent<RectTransform>().rect.width;  
         float width =fb-sb;
         if (width < rect.rect.width)

@@ -72,7 +72,7 @@ public class InputFieldController : MonoBehaviour {
     void inputFieldEndEdit(string value)
     {
         Debug.Log("===> 编辑完成：" + value);
-        prevalue = string.Empty;
+        prevalue = null;
         handleSearch(value);
     }
 
