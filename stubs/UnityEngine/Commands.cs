@@ -179,7 +179,7 @@ namespace UnityEngine
 				sb.AppendLine ("camera: " + Camera.main.backgroundColor);
 			sb.AppendLine ("texts: " + string.Join (" | ", objects.SelectMany (g => g.GetComponents<Text> ()).Where (t => !string.IsNullOrEmpty (t.text) && Canvas.Shown (t)).Select (t => t.text.Replace ("\n", " "))));
 			sb.AppendLine ("buttons: " + string.Join (", ", objects.SelectMany (g => g.GetComponents<Button> ()).Where (b => Canvas.Shown (b)).Select (b => label (b) + (b.interactable ? "" : " (off)"))));
-			sb.AppendLine ("images: " + string.Join (", ", objects.SelectMany (g => g.GetComponents<Graphic> ()).Where (i => (i is Image || i is RawImage) && i.GetComponent<Button> () == null && Canvas.Shown (i)).Select (i => i.name)));
+			sb.AppendLine ("images: " + string.Join (", ", objects.SelectMany (g => g.GetComponents<Graphic> ()).Where (i => (i is Image || i is RawImage) && i.GetComponent<Button> () == null && Canvas.Shown (i)).Select (image)));
 			foreach (var root in Roots ().Where (r => r.activeInHierarchy)) {
 				var parts = root.GetComponentsInChildren<MeshRenderer> ().Where (r => r.enabled).Select (r => r.name + (r.material.color.a < 1 ? " (transparent)" : "")).ToList ();
 				if (parts.Count > 0)
@@ -189,6 +189,14 @@ namespace UnityEngine
 					sb.AppendLine ("lines: " + lines.Count + " (" + lines.Sum (l => l.positionCount) + " points)");
 			}
 			return sb.ToString ().TrimEnd ();
+		}
+		// RawImage 显示的贴图，以及正往这张贴图上播放的视频与帧号
+		static string image (Graphic i)
+		{
+			if (!(i is RawImage r) || r.texture == null)
+				return i.name;
+			var video = AllObjects ().SelectMany (g => g.GetComponents<Video.VideoPlayer> ()).FirstOrDefault (v => v.targetTexture == r.texture && v.clip != null);
+			return i.name + " (" + r.texture.name + (video ? ": " + video.clip.name + " frame " + video.frame : "") + ")";
 		}
 		static string label (Button b)
 		{

@@ -20,7 +20,20 @@ namespace UnityEngine
 
 	public class WWW : CustomYieldInstruction, IDisposable
 	{
-		static readonly HttpClient client = new HttpClient (new HttpClientHandler { UseProxy = true, Proxy = HttpClient.DefaultProxy });
+		// 代理取每次请求时的 http_proxy 设置（HttpClient.DefaultProxy 每个进程只读一次）；设置变了就换一个客户端
+		static HttpClient client;
+		static string clientProxy;
+		static HttpClient clientFor ()
+		{
+			var proxy = Environment.GetEnvironmentVariable ("http_proxy") ?? Environment.GetEnvironmentVariable ("HTTP_PROXY") ?? "";
+			lock (typeof (WWW)) {
+				if (client == null || proxy != clientProxy) {
+					client = new HttpClient (new HttpClientHandler { UseProxy = proxy != "", Proxy = proxy != "" ? new System.Net.WebProxy (proxy) : null });
+					clientProxy = proxy;
+				}
+				return client;
+			}
+		}
 
 		readonly ManualResetEventSlim finished = new ManualResetEventSlim ();
 		readonly CancellationTokenSource cancel = new CancellationTokenSource ();
@@ -63,7 +76,7 @@ namespace UnityEngine
 				var request = new HttpRequestMessage (form == null ? HttpMethod.Get : HttpMethod.Post, address);
 				if (form != null)
 					request.Content = new FormUrlEncodedContent (form.fields);
-				using (var response = await client.SendAsync (request, HttpCompletionOption.ResponseHeadersRead, cancel.Token)) {
+				using (var response = await clientFor ().SendAsync (request, HttpCompletionOption.ResponseHeadersRead, cancel.Token)) {
 					long? total = response.Content.Headers.ContentLength;
 					var buffer = new MemoryStream ();
 					using (var stream = await response.Content.ReadAsStreamAsync (cancel.Token)) {

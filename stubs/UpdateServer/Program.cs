@@ -3,7 +3,8 @@
 // { need_update "1"/"0", up_type "0" forced / "1" optional, up_title, up_content, url }; GET /download/<name> serves the file.
 // The app reaches "update.example" through http_proxy = http://127.0.0.1:<port>, so proxy-style requests
 // (absolute URI in the request line) are accepted for any host and matched on the path only.
-// Usage: dotnet run --project stubs/UpdateServer -- [--port 8765] [--latest 2.0] [--type 0|1] [--title T] [--content C] [--file PATH]
+// Usage: dotnet run --project stubs/UpdateServer -- [--port 8765] [--latest 2.0] [--type 0|1] [--title T] [--content C] [--file PATH] [--rate KB/s]
+// (the file is sent at --rate KB a second, default 1024, so that the download shows its progress; 0 = at once)
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -14,15 +15,28 @@ using System.Text.Encodings.Web;
 using System.Text.Json;
 using System.Text.RegularExpressions;
 using System.Text.Unicode;
+using System.Threading;
 using System.Threading.Tasks;
 
-static class Program {
+public static class Program {
 	static int port = 8765;
 	static string latest = "2.0", upType = "0", title, content, fileName = "update.apk";
 	static byte[] fileBytes;
+	static int rate = 1024;
 
 	static int Main(string[] args) {
+		try { Start(args); }
+		catch (ArgumentException e) { Console.Error.WriteLine(e.Message); return 2; }
+		Thread.Sleep(Timeout.Infinite);
+		return 0;
+	}
+
+	// Starts serving in the background (tests run it in-process; "--port 0" takes a free port, see
+	// LocalEndpoint); Stop() on the returned listener ends it.
+	public static TcpListener Start(params string[] args) {
+		port = 8765; latest = "2.0"; upType = "0"; title = content = null; fileName = "update.apk"; rate = 1024;
 		string file = null;
+		if (args.Length % 2 != 0) throw new ArgumentException("option without value: " + args[^1]);
 		for (int i = 0; i + 1 < args.Length; i += 2) {
 			string v = args[i + 1];
 			switch (args[i]) {
@@ -32,10 +46,10 @@ static class Program {
 				case "--title": title = v; break;
 				case "--content": content = v; break;
 				case "--file": file = v; break;
-				default: Console.Error.WriteLine("unknown option " + args[i]); return 2;
+				case "--rate": rate = int.Parse(v); break;
+				default: throw new ArgumentException("unknown option " + args[i]);
 			}
 		}
-		if (args.Length % 2 != 0) { Console.Error.WriteLine("option without value: " + args[^1]); return 2; }
 		title ??= "发现新版本 " + latest;
 		content ??= "新版本 " + latest + " 已发布，请更新。";
 		if (file != null) {
@@ -48,14 +62,20 @@ static class Program {
 		}
 		var listener = new TcpListener(IPAddress.Loopback, port);
 		listener.Start();
+		port = ((IPEndPoint)listener.LocalEndpoint).Port;
 		Console.WriteLine($"update server on http://127.0.0.1:{port}/ latest={latest} type={upType} file={fileName} ({fileBytes.Length} bytes)");
-		while (true) {
-			TcpClient client = listener.AcceptTcpClient();
-			Task.Run(() => {
-				try { using (client) Handle(client.GetStream()); }
-				catch (Exception e) { Console.WriteLine("error: " + e.Message); }
-			});
-		}
+		new Thread(() => {
+			while (true) {
+				TcpClient client;
+				try { client = listener.AcceptTcpClient(); }
+				catch (Exception) { return; } // stopped
+				Task.Run(() => {
+					try { using (client) Handle(client.GetStream()); }
+					catch (Exception e) { Console.WriteLine("error: " + e.Message); }
+				});
+			}
+		}) { IsBackground = true }.Start();
+		return listener;
 	}
 
 	// One request per connection (answers carry "Connection: close").
@@ -113,7 +133,7 @@ static class Program {
 			Send(s, 200, "application/json; charset=utf-8", json);
 		} else if (method == "GET" && path.StartsWith("/download/") && Uri.UnescapeDataString(path["/download/".Length..]) == fileName) {
 			Console.WriteLine($"{log} -> 200 {fileName} ({fileBytes.Length} bytes)");
-			Send(s, 200, "application/octet-stream", fileBytes);
+			Send(s, 200, "application/octet-stream", fileBytes, rate);
 		} else {
 			Console.WriteLine($"{log} -> 404");
 			Send(s, 404, "text/plain", "not found\n");
@@ -160,10 +180,14 @@ static class Program {
 
 	static void Send(Stream s, int code, string type, string body) => Send(s, code, type, Encoding.UTF8.GetBytes(body));
 
-	static void Send(Stream s, int code, string type, byte[] body) {
+	static void Send(Stream s, int code, string type, byte[] body, int kbPerSecond = 0) {
 		string reason = code == 200 ? "OK" : code == 404 ? "Not Found" : "Bad Request";
 		s.Write(Encoding.ASCII.GetBytes($"HTTP/1.1 {code} {reason}\r\nContent-Type: {type}\r\nContent-Length: {body.Length}\r\nConnection: close\r\n\r\n"));
-		s.Write(body);
+		for (int i = 0; i < body.Length; i += 16384) {
+			s.Write(body, i, Math.Min(16384, body.Length - i));
+			s.Flush();
+			if (kbPerSecond > 0) Thread.Sleep(16 * 1000 / kbPerSecond);
+		}
 		s.Flush();
 	}
 }

@@ -50,6 +50,7 @@ public class UpdateController : MonoBehaviour {
     }
 
     void error(string title, string content) {
+        BgPanel.SetActive(true);
         if (content == "数据获取失败！") {
             LaunchController.can = true;
         }
