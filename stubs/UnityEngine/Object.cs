@@ -26,7 +26,7 @@ namespace UnityEngine
 		public override int GetHashCode () => base.GetHashCode ();
 		public override string ToString () => name;
 
-		public static void Destroy (Object o, float t = 0) => Player.Destroy (o);
+		public static void Destroy (Object o, float t = 0) => Player.DestroyLater (o);
 		public static void DestroyImmediate (Object o, bool allowDestroyingAssets = false) => Player.Destroy (o);
 		public static void DontDestroyOnLoad (Object o) => Player.DontDestroyOnLoad (o);
 
@@ -106,12 +106,15 @@ namespace UnityEngine
 		public T[] GetComponentsInChildren<T> (bool includeInactive = false)
 		{
 			var list = new List<T> ();
-			collect (this, includeInactive, list);
+			list.AddRange (components.OfType<T> ());
+			foreach (var child in transform.children)
+				collect (child.gameObject, includeInactive, list);
 			return list.ToArray ();
 		}
+		// 从自身开始找（脚本常在隐藏的按钮上取它的文字），跳过自己被关掉（activeSelf 为 false）的子物体，除非 includeInactive
 		static void collect<T> (GameObject g, bool includeInactive, List<T> list)
 		{
-			if (!includeInactive && !g.activeInHierarchy)
+			if (!includeInactive && !g.activeSelf)
 				return;
 			list.AddRange (g.components.OfType<T> ());
 			foreach (var child in g.transform.children)

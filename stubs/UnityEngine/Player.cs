@@ -46,6 +46,7 @@ namespace UnityEngine
 			all = new List<GameObject> ();
 			kept.Clear ();
 			coroutines = new List<Coroutine> ();
+			doomed.Clear ();
 			scenes.Clear ();
 			sceneIndex.Clear ();
 			pendingScene = null;
@@ -135,9 +136,11 @@ namespace UnityEngine
 			foreach (var b in Behaviours ())
 				if (b.started && b.isActiveAndEnabled)
 					Call (b, "LateUpdate");
+			destroyLater ();
 			inEndOfFrame = true;
 			resume (true);
 			inEndOfFrame = false;
+			destroyLater ();
 			Time.time += FrameTime;
 			Input.Clear ();
 			if (pendingScene != null) {
@@ -157,6 +160,17 @@ namespace UnityEngine
 			var g = o is Component c ? c.gameObject : o as GameObject;
 			if (g != null)
 				kept.Add (g.transform.root.gameObject);
+		}
+
+		// Object.Destroy：像 Unity 一样在本帧的 Update 之后才真正销毁（DestroyImmediate 立即销毁）
+		static readonly List<Object> doomed = new List<Object> ();
+		internal static void DestroyLater (Object o) => doomed.Add (o);
+		static void destroyLater ()
+		{
+			var list = doomed.ToList ();
+			doomed.Clear ();
+			foreach (var o in list)
+				Destroy (o);
 		}
 
 		internal static void Destroy (Object o)
@@ -418,7 +432,9 @@ namespace UnityEngine
 		public static Vector2 mouseScrollDelta;
 		internal static readonly bool[] held = new bool[3], down = new bool[3], up = new bool[3];
 		internal static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode> ();
-		public static Touch[] touches = new Touch[0];
+		// 手机上指针就是第一根手指：左键按住（及抬起的那一帧）时有一个触点
+		public static Touch[] touches => !(Player.Platform == RuntimePlatform.Android || Player.Platform == RuntimePlatform.IPhonePlayer) || !(held [0] || up [0]) ? new Touch[0]
+			: new[] { new Touch { position = mousePosition, phase = down [0] ? TouchPhase.Began : up [0] ? TouchPhase.Ended : TouchPhase.Moved } };
 		public static int touchCount => touches.Length;
 		public static Touch GetTouch (int i) => touches [i];
 		public static bool GetMouseButton (int b) => held [b];
