@@ -305,11 +305,9 @@ namespace UnityEngine.UI
 		}
 	}
 
-	// 网格：激活的子物体从左上起逐行排列，列数按宽度（Flexible）
-	public class GridLayoutGroup : MonoBehaviour
+	// 参与每帧布局的组件（网格、尺寸适配）：加入与复制时登记
+	public abstract class LayoutComponent : MonoBehaviour
 	{
-		public Vector2 cellSize { get; set; } = new Vector2 (100, 100);
-		public Vector2 spacing { get; set; }
 		internal override void OnAdded () => UILayout.items.Add (this);
 		internal override Component CloneComponent ()
 		{
@@ -318,11 +316,19 @@ namespace UnityEngine.UI
 			return c;
 		}
 		void LateUpdate () => SetLayout ();
+		internal abstract void SetLayout ();
+	}
+
+	// 网格：激活的子物体从左上起逐行排列，列数按宽度（Flexible）
+	public class GridLayoutGroup : LayoutComponent
+	{
+		public Vector2 cellSize { get; set; } = new Vector2 (100, 100);
+		public Vector2 spacing { get; set; }
 
 		List<RectTransform> cells => transform.children.Where (t => t.gameObject.activeSelf).OfType<RectTransform> ().ToList ();
 		int columns => Mathf.Max (1, Mathf.FloorToInt ((((RectTransform)transform).rect.width + spacing.x + 0.001f) / (cellSize.x + spacing.x)));
 
-		internal void SetLayout ()
+		internal override void SetLayout ()
 		{
 			var list = cells;
 			int cols = columns;
@@ -346,22 +352,14 @@ namespace UnityEngine.UI
 		}
 	}
 
-	public class ContentSizeFitter : MonoBehaviour
+	public class ContentSizeFitter : LayoutComponent
 	{
 		public enum FitMode { Unconstrained, MinSize, PreferredSize }
 		public FitMode horizontalFit { get; set; }
 		public FitMode verticalFit { get; set; }
-		internal override void OnAdded () => UILayout.items.Add (this);
-		internal override Component CloneComponent ()
-		{
-			var c = base.CloneComponent ();
-			UILayout.items.Add (c);
-			return c;
-		}
-		void LateUpdate () => SetLayout ();
 
 		// 先宽后高（文字的高按新宽度折行）
-		internal void SetLayout ()
+		internal override void SetLayout ()
 		{
 			var rt = (RectTransform)transform;
 			if (horizontalFit != FitMode.Unconstrained)
