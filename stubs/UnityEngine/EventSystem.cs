@@ -28,19 +28,12 @@ namespace UnityEngine.EventSystems
 		public enum InputButton { Left, Right, Middle }
 		public PointerEventData (EventSystem eventSystem) : base (eventSystem) { }
 		public Vector2 position { get; set; }
-		public Vector2 delta { get; set; }
 		public Vector2 pressPosition { get; set; }
 		public Vector2 scrollDelta { get; set; }
 		public InputButton button { get; set; }
 		public GameObject pointerEnter { get; set; }
 		public GameObject pointerPress { get; set; }
-		public GameObject rawPointerPress { get; set; }
-		public RaycastResult pointerCurrentRaycast { get; set; }
-		public int clickCount { get; set; }
-		public float clickTime { get; set; }
-		public bool eligibleForClick { get; set; }
 		public List<GameObject> hovered = new List<GameObject> ();
-		internal GameObject lastPress;
 	}
 
 	public struct RaycastResult
@@ -101,9 +94,7 @@ namespace UnityEngine.EventSystems
 			var hits = RaycastAll (pos);
 			var over = forcedTarget ? forcedTarget : hits.Count > 0 ? hits [0].gameObject : null;
 			foreach (var d in data) {
-				d.delta = pos - d.position;
 				d.position = pos;
-				d.pointerCurrentRaycast = hits.Count > 0 ? hits [0] : new RaycastResult ();
 			}
 			EnterExit (data [0], over);
 			for (int b = 0; b < 3; b++) {
@@ -123,18 +114,13 @@ namespace UnityEngine.EventSystems
 
 		static void Press (PointerEventData d, GameObject over)
 		{
-			d.eligibleForClick = true;
-			d.delta = Vector2.zero;
 			d.pressPosition = d.position;
 			InputField.Deselect (Handler<Selectable> (over));
 			var pressed = Handler<IPointerDownHandler> (over);
 			Execute<IPointerDownHandler> (pressed, h => h.OnPointerDown (d));
 			if (pressed == null)
 				pressed = Handler<IPointerClickHandler> (over);
-			d.clickCount = pressed != null && pressed == d.lastPress && Time.time - d.clickTime < 0.3f ? d.clickCount + 1 : 1;
-			d.clickTime = Time.time;
 			d.pointerPress = pressed;
-			d.rawPointerPress = over;
 		}
 
 		// 抬起发给按下的物体；只有抬起时仍在同一物体上才算点击
@@ -142,11 +128,9 @@ namespace UnityEngine.EventSystems
 		{
 			var pressed = d.pointerPress;
 			Execute<IPointerUpHandler> (pressed, h => h.OnPointerUp (d));
-			if (pressed && pressed == Handler<IPointerClickHandler> (over) && d.eligibleForClick)
+			if (pressed && pressed == Handler<IPointerClickHandler> (over))
 				Execute<IPointerClickHandler> (pressed, h => h.OnPointerClick (d));
-			d.eligibleForClick = false;
-			d.lastPress = pressed;
-			d.pointerPress = d.rawPointerPress = null;
+			d.pointerPress = null;
 		}
 
 		// 离开：旧物体到共同祖先（不含）；进入：新物体到共同祖先（不含）

@@ -46,7 +46,6 @@ namespace UnityEngine
 	{
 		internal readonly List<Component> components = new List<Component> ();
 		internal bool activeSelfField = true;
-		internal bool awoken;
 		public Transform transform { get; private set; }
 		public int layer;
 		public string tag = "Untagged";

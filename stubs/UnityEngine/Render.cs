@@ -131,7 +131,6 @@ namespace UnityEngine
 		Vector3[] points = new Vector3[0];
 		public float startWidth = 1, endWidth = 1;
 		public bool useWorldSpace = true;
-		public Color startColor = Color.white, endColor = Color.white;
 
 		internal override Component CloneComponent ()
 		{
@@ -145,14 +144,6 @@ namespace UnityEngine
 			set => System.Array.Resize (ref points, System.Math.Max (0, value));
 		}
 		public void SetPosition (int index, Vector3 p) => points [index] = p;
-		public Vector3 GetPosition (int index) => points [index];
-		public void SetPositions (Vector3[] ps) => System.Array.Copy (ps, points, System.Math.Min (ps.Length, points.Length));
-		public int GetPositions (Vector3[] ps)
-		{
-			int n = System.Math.Min (ps.Length, points.Length);
-			System.Array.Copy (points, ps, n);
-			return n;
-		}
 	}
 
 	public class RenderTexture : Texture
