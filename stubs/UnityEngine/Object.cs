@@ -39,7 +39,6 @@ namespace UnityEngine
 				return (T)(Object)c.gameObject.Clone (parent).GetComponent (c.GetType ());
 			return original;
 		}
-		public static T FindObjectOfType<T> () where T : Object => Player.AllObjects ().SelectMany (g => g.components).OfType<T> ().FirstOrDefault ();
 	}
 
 	public class GameObject : Object
@@ -304,12 +303,5 @@ namespace UnityEngine
 			foreach (var c in coroutines)
 				c.done = true;
 		}
-		public void Invoke (string method, float time) => StartCoroutine (invoke (method, time));
-		IEnumerator invoke (string method, float time)
-		{
-			yield return new WaitForSeconds (time);
-			gameObject.SendMessage (method);
-		}
-		public static void print (object message) => Debug.Log (message);
 	}
 }

@@ -30,16 +30,6 @@ namespace UnityEngine
 		public Transform root => parentField == null ? this : parentField.root;
 		public Transform GetChild (int i) => children [i];
 		public IEnumerator GetEnumerator () => children.ToList ().GetEnumerator ();
-		public int GetSiblingIndex () => parentField == null ? 0 : parentField.children.IndexOf (this);
-		public void SetSiblingIndex (int i)
-		{
-			if (parentField == null)
-				return;
-			parentField.children.Remove (this);
-			parentField.children.Insert (Mathf.Clamp (i, 0, parentField.children.Count), this);
-		}
-		public void SetAsLastSibling () => SetSiblingIndex (int.MaxValue);
-		public void SetAsFirstSibling () => SetSiblingIndex (0);
 		public bool IsChildOf (Transform t) => this == t || (parentField != null && parentField.IsChildOf (t));
 
 		public void SetParent (Transform p) => SetParent (p, true);
@@ -74,7 +64,6 @@ namespace UnityEngine
 			}
 			return t;
 		}
-		public Transform FindChild (string path) => Find (path);
 
 		public Vector3 position {
 			get => parentField == null ? localPosition : parentField.TransformPoint (localPosition);
@@ -86,7 +75,6 @@ namespace UnityEngine
 		}
 		public Vector3 lossyScale => parentField == null ? localScale : Vector3.Scale (parentField.lossyScale, localScale);
 		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler (value); }
-		public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler (value); }
 		public Vector3 forward => rotation * Vector3.forward;
 		public Vector3 up => rotation * Vector3.up;
 		public Vector3 right => rotation * Vector3.right;
@@ -98,7 +86,6 @@ namespace UnityEngine
 			var v = Quaternion.Inverse (rotation) * (p - position);
 			return new Vector3 (v.x / s.x, v.y / s.y, v.z / s.z);
 		}
-		public Vector3 TransformDirection (Vector3 d) => rotation * d;
 
 		public void Translate (Vector3 v, Space space = Space.Self) => position += space == Space.World ? v : rotation * v;
 		public void Rotate (Vector3 euler, Space space = Space.Self)
