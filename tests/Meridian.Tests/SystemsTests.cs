@@ -252,6 +252,10 @@ namespace Meridian.Tests
 			Play.Do ($"mouse {more.center.x} {more.yMax - 5}", "down 0", "up 0");
 			Assert.Contains ("[OpenURL] http://www.vendor.example", Play.Output.ToString ());
 
+			Start ("消化系统");
+			Play.Do ("click 视频资料", "click 消化与吸收", "frames 1");
+			Assert.Equal ("消化与吸收", Video.clip.name);
+
 			Start ("妊娠系统讲解");
 			Play.Do ("click 视频资料", "click 胎儿发育_1", "frames 1");
 			Assert.Equal ("胎儿发育_1", Video.clip.name);

@@ -89,7 +89,9 @@ public class VideosdataControler : MonoBehaviour {
                     Item.transform.GetChild(0).GetComponent<Button>().image.sprite = menSprite;
                     Item.transform.GetChild(1).GetComponent<Text>().fontSize = textSize;
                     name = Controller.Instance.VideoClips[0].name;
-                    if (count == 2 && Controller.Instance.ShowSystem == "妇产科讲解") {
+                    if (count == 2 && Controller.Instance.ShowSystem == "消化系统") {
+                        name = Controller.Instance.VideoClips[2].name;
+                    } else if (count == 2 && Controller.Instance.ShowSystem == "妇产科讲解") {
                         name = Controller.Instance.VideoClips[3].name;
                     } else if (Controller.Instance.ShowSystem == "妊娠系统讲解") {
                         name = Controller.Instance.VideoClips[4].name;
