@@ -45,8 +45,11 @@ namespace Example
 			home.MorePanel = more;
 			more.AddComponent<MorePanelController> ();
 			Build.Text ("Text", more, "更多精彩内容，敬请期待");
-			Build.Button ("closeButton", more, "关闭");
-			Build.Button ("moreButton", more, "了解更多").gameObject.AddComponent<MoreController> ();
+			var close = Build.Button ("closeButton", more, "关闭").gameObject;
+			Build.Anchor (close, Vector2.one, Vector2.one, Vector2.one).anchoredPosition = new Vector2 (-20, -20);
+			var vendor = Build.Button ("moreButton", more, "了解更多").gameObject;
+			vendor.AddComponent<MoreController> ();
+			Build.Anchor (vendor, new Vector2 (0.5f, 0), new Vector2 (0.5f, 0), new Vector2 (0.5f, 0)).anchoredPosition = new Vector2 (0, 40);
 
 			home.CursorIamge = Build.Image ("CursorIamge", canvas);
 			home.CursorIamge.raycastTarget = false;

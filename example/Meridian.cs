@@ -94,6 +94,9 @@ namespace Example
 			m.ShowMeridiansButton = funcItem ("showMeridiansButton", "显示经络");
 			m.AccuraeFixedPointsButton = funcItem ("accuratePositioningButton", "精准定位");
 			m.FixedPointsTestButton = funcItem ("pointFindingTestButton", "找穴测试");
+			// 全身时脚本不摆放这两项、收起菜单时把它们隐藏：开场就是隐藏的
+			Build.Inactive (m.AccuraeFixedPointsButton.gameObject);
+			Build.Inactive (m.FixedPointsTestButton.gameObject);
 			m.SearchButton = fc.SearchButton = funcItem ("searchButton", "查穴位");
 			m.SearchButton.gameObject.AddComponent<SearchButtonController> ();
 			m.BrushButton = funcItem ("brushButton", "画笔");
@@ -130,9 +133,10 @@ namespace Example
 			dir.Down = at (button ("downButton", dir.gameObject), 0.5f, 0, 0.5f, 0);
 			dir.Left = at (button ("leftButton", dir.gameObject), 0, 0.5f, 0, 0.5f);
 			dir.Right = at (button ("rightButton", dir.gameObject), 1, 0.5f, 1, 0.5f);
-			dir.LookAtButton = button ("lookAtButton", dir.gameObject);
+			// 中心的视角复位按钮画在方向钮之上（复位时方向钮回到中心）
 			dir.DirButton = button ("dirButton", dir.gameObject);
 			dir.DirButton.gameObject.AddComponent<OnButtonPressed> ();
+			dir.LookAtButton = button ("lookAtButton", dir.gameObject);
 
 			// 穴位信息弹框：可滚动的内容 "infoPanel"，四段文字
 			var info = m.InfoImage = at (Build.Image ("infoImage", canvas), 1, 0.5f, 1, 0.5f, -100, 0);

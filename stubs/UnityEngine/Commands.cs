@@ -114,7 +114,8 @@ namespace UnityEngine
 			Frames (1);
 		}
 	
-		// 点击显示这段文字或叫这个名字的、看得见的 UI 元素；文字本身不响应时点它旁边响应点击的元素（如卡片的按钮）
+		// 点击显示这段文字或叫这个名字的、看得见的 UI 元素；文字本身不响应时点它旁边响应点击的元素（如卡片的按钮）。
+		// 像用户一样：指针移到它的中心再按下、抬起，那里最上面的元素收到点击
 		public static void Click (string what)
 		{
 			var target = FindShown (what);
@@ -122,16 +123,10 @@ namespace UnityEngine
 				Log ("[click] nothing shown as " + what);
 				return;
 			}
-			var clickable = clickableFor (target);
-			if (clickable.transform is RectTransform rt)
-				Input.mousePosition = rt.ScreenRect.center;
-			InputModule.forcedTarget = clickable;
-			try {
-				Down (0);
-				Up (0);
-			} finally {
-				InputModule.forcedTarget = null;
-			}
+			if (clickableFor (target).transform is RectTransform rt)
+				Mouse (rt.ScreenRect.center.x, rt.ScreenRect.center.y);
+			Down (0);
+			Up (0);
 			Frames (1);
 		}
 		static GameObject clickableFor (GameObject target)
@@ -181,7 +176,7 @@ namespace UnityEngine
 			sb.AppendLine ("buttons: " + string.Join (", ", objects.SelectMany (g => g.GetComponents<Button> ()).Where (b => Canvas.Shown (b)).Select (b => label (b) + (b.interactable ? "" : " (off)"))));
 			sb.AppendLine ("images: " + string.Join (", ", objects.SelectMany (g => g.GetComponents<Graphic> ()).Where (i => (i is Image || i is RawImage) && i.GetComponent<Button> () == null && Canvas.Shown (i)).Select (image)));
 			foreach (var root in Roots ().Where (r => r.activeInHierarchy)) {
-				var parts = root.GetComponentsInChildren<MeshRenderer> ().Where (r => r.enabled).Select (r => r.name + (r.material.color.a < 1 ? " (transparent)" : "")).ToList ();
+				var parts = root.GetComponentsInChildren<MeshRenderer> ().Where (r => r.enabled).Select (part).ToList ();
 				if (parts.Count > 0)
 					sb.AppendLine ("model " + root.name + ": " + string.Join (", ", parts));
 				var lines = root.GetComponentsInChildren<LineRenderer> ().Where (l => l.positionCount > 0).ToList ();
@@ -190,13 +185,20 @@ namespace UnityEngine
 			}
 			return sb.ToString ().TrimEnd ();
 		}
-		// RawImage 显示的贴图，以及正往这张贴图上播放的视频与帧号
+		// 模型部件：透明着色器且 alpha 小于 1 时是透明的；层不为 0 时标出（8 选中、9 悬停的描边）
+		static string part (Renderer r)
+		{
+			bool transparent = r.material.shader != null && r.material.shader.name.Contains ("Transparent") && r.material.color.a < 1;
+			return r.name + (transparent ? " (transparent)" : "") + (r.gameObject.layer != 0 ? " (layer " + r.gameObject.layer + ")" : "");
+		}
+		// RawImage 显示的贴图，以及正往这张贴图上播放的视频与帧号；不透明度小于 1 时标出（淡入淡出）
 		static string image (Graphic i)
 		{
+			string alpha = i.color.a < 1 ? " (alpha " + Mathf.F (i.color.a, "F2") + ")" : "";
 			if (!(i is RawImage r) || r.texture == null)
-				return i.name;
+				return i.name + alpha;
 			var video = AllObjects ().SelectMany (g => g.GetComponents<Video.VideoPlayer> ()).FirstOrDefault (v => v.targetTexture == r.texture && v.clip != null);
-			return i.name + " (" + r.texture.name + (video ? ": " + video.clip.name + " frame " + video.frame : "") + ")";
+			return i.name + " (" + r.texture.name + (video ? ": " + video.clip.name + " frame " + video.frame : "") + ")" + alpha;
 		}
 		static string label (Button b)
 		{

@@ -59,10 +59,9 @@ namespace UnityEngine.EventSystems
 		public bool IsPointerOverGameObject (int pointerId) => IsPointerOverGameObject ();
 	}
 
-	// 输入模块：把玩家的鼠标（Input）交给 UI。click NAME 命令设 forcedTarget，按下与抬起就落在它上面
+	// 输入模块：把玩家的鼠标（Input）交给 UI
 	internal static class InputModule
 	{
-		internal static GameObject forcedTarget;
 		static PointerEventData[] data;
 		internal static GameObject Hovered => data [0].pointerEnter ? data [0].pointerEnter : null;
 
@@ -77,7 +76,6 @@ namespace UnityEngine.EventSystems
 #pragma warning restore CA2255
 		static void Clear ()
 		{
-			forcedTarget = null;
 			data = new PointerEventData[3];
 			for (int b = 0; b < 3; b++)
 				data [b] = new PointerEventData (null) { button = (PointerEventData.InputButton)b };
@@ -92,7 +90,7 @@ namespace UnityEngine.EventSystems
 			UILayout.Run ();
 			Vector2 pos = Input.mousePosition;
 			var hits = RaycastAll (pos);
-			var over = forcedTarget ? forcedTarget : hits.Count > 0 ? hits [0].gameObject : null;
+			var over = hits.Count > 0 ? hits [0].gameObject : null;
 			foreach (var d in data) {
 				d.position = pos;
 			}

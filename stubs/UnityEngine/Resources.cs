@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine's Resources and ResourceRequest, written from this project's callers.
 // Prefabs are placeholder JSON trees in Assets/Resources/<path>.json next to the program:
 // { "name", "children": [...], "pos": [x,y,z], "mesh": [cx,cy,cz,sx,sy,sz], "color": [r,g,b(,a)],
-// "components": [...], "active": false }.
+// "shader": name (default "Standard"), "components": [...], "active": false }.
 // A loaded prefab is built once, kept out of the scene (its scripts do not run) and cached.
 using System;
 using System.Collections.Generic;
@@ -112,6 +112,8 @@ namespace UnityEngine
 				g.AddComponent<MeshRenderer> ().localBox = new Bounds (vector (mesh, 0), vector (mesh, 3));
 			if (node.TryGetProperty ("color", out var color) && g.GetComponent<Renderer> () is Renderer r)
 				r.material.color = new Color (color [0].GetSingle (), color [1].GetSingle (), color [2].GetSingle (), color.GetArrayLength () > 3 ? color [3].GetSingle () : 1);
+			if (node.TryGetProperty ("shader", out var shader) && g.GetComponent<Renderer> () is Renderer rs)
+				rs.material.shader = Shader.Find (shader.GetString ());
 			if (node.TryGetProperty ("components", out var comps))
 				foreach (var c in comps.EnumerateArray ()) {
 					var type = findType (c.GetString ());

@@ -1,4 +1,6 @@
 // 首页（H1-H3）与启动画面（L1）
+using System.Globalization;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -64,15 +66,20 @@ namespace Meridian.Tests
 			Assert.Null (Play.Find ("CursorIamge"));
 		}
 
+		// screen 列出的启动图不透明度
+		static float Alpha () => float.Parse (Regex.Match (Play.Screen (), @"Img \(alpha ([0-9.]+)\)").Groups [1].Value, CultureInfo.InvariantCulture);
+
 		[Fact]
 		public void L1_SplashFadesInAndOutThenLoadsTheMeridianScene ()
 		{
 			Play.Start ("splash");
-			var img = Play.Find ("Img").GetComponent<Image> ();
-			float first = img.color.a;
+			float first = Alpha ();
 			Play.Do ("wait 0.5");
-			Assert.True (img.color.a > first);
-			Play.Do ("wait 1.6");
+			float high = Alpha ();
+			Assert.True (high > first);
+			Play.Do ("wait 1");
+			Assert.True (Alpha () < high);
+			Play.Do ("wait 0.6");
 			Assert.Equal ("meridian", Player.ActiveScene);
 		}
 	}

@@ -25,6 +25,7 @@ namespace Meridian.Tests
 		}
 
 		// 网络的真实时间会落到玩家时钟上（WWW 每帧最多等一帧），所以按条件跑帧，最多 5 秒
+		// 看到弹窗后像用户一样稍等再点（弹窗出现后的下一帧脚本才排好按钮）
 		static void Until (Func<bool> done)
 		{
 			for (int i = 0; i < 150 && !done (); i++)
@@ -97,14 +98,14 @@ namespace Meridian.Tests
 			using (var server = Server ("--type", "0", "--file", file, "--rate", "300")) {
 				Launch (server);
 				Until (Shows ("buttons: 马上更新" + Environment.NewLine));
-				Play.Do ("click 马上更新");
+				Play.Do ("wait 0.3", "click 马上更新");
 				Until (() => Regex.IsMatch (Play.Screen (), @"\| [1-9][0-9]?(\.[0-9]+)?% \| 等待下载完成\.\."));
 				Until (Shows ("100% | 完成"));
 			}
 			var saved = Application.persistentDataPath + "/testapk.apk";
 			Assert.Equal (apk, File.ReadAllBytes (saved));
 			Assert.Contains ("[Android] com.unity3d.player.UnityPlayer.currentActivity.installNormal(\"" + saved + "\")", Play.Output.ToString ());
-			Play.Do ("click 完成");
+			Play.Do ("wait 0.3", "click 完成");
 			Assert.True (Player.Quit);
 			Assert.Equal (0, Player.Errors);
 		}
@@ -115,7 +116,7 @@ namespace Meridian.Tests
 			using (var server = Server ("--type", "1")) {
 				Launch (server);
 				Until (Shows ("暂不更新"));
-				Play.Do ("click 暂不更新");
+				Play.Do ("wait 0.3", "click 暂不更新");
 				Until (Scene ("1"));
 			}
 			Assert.Equal (0, Player.Errors);
@@ -175,7 +176,7 @@ namespace Meridian.Tests
 				Launch (server);
 				Player.Platform = RuntimePlatform.WebGLPlayer;
 				Until (Shows ("安装不了：WebGLPlayer | 继续"));
-				Play.Do ("click 继续");
+				Play.Do ("wait 0.3", "click 继续");
 				Until (Scene ("1"));
 			}
 			Assert.Equal (0, Player.Errors);

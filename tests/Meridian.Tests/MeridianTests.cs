@@ -66,7 +66,7 @@ namespace Meridian.Tests
 			Assert.Equal (M.MyCamera.transform, M.modelObject.transform.parent);
 			Assert.Equal (Orange, Label (M.TouJingButton).color);
 			Assert.Equal (Color.white, Label (M.BodyButton).color);
-			Play.Do ("click 找穴测试", "frames 2");
+			Play.Do ("click 功能", "click 找穴测试", "frames 2");
 			Assert.Contains (Asked, new[] { "印堂", "太阳", "迎香", "地仓", "颊车" });
 
 			Play.Do ("click 更多", "wait 1");
@@ -156,7 +156,7 @@ namespace Meridian.Tests
 		public void M7_AccuratePositioningRevealsATappedPointAndShowsTheErrorPanelElsewhere ()
 		{
 			Start (RuntimePlatform.WindowsPlayer, "胸腔");
-			Play.Do ("click 精准定位", "frames 2");
+			Play.Do ("click 功能", "click 精准定位", "frames 2");
 			Assert.True (M.EnabelFindPoint);
 			Assert.Equal (0, Alpha ("中府"));
 			Assert.Contains ("中府 (transparent)", Play.Screen ());
@@ -185,7 +185,7 @@ namespace Meridian.Tests
 		public void M8_PointFindingTestAsksCommonPointsCountsWrongTapsAndShowsWhereTheAskedPointIs ()
 		{
 			Start (RuntimePlatform.WindowsPlayer, "胸腔");
-			Play.Do ("click 找穴测试", "frames 2");
+			Play.Do ("click 功能", "click 找穴测试", "frames 2");
 			Assert.Contains ("请准确找出 | “" + Asked + "”", Play.Screen ());
 			string first = Asked;
 			Tap (first);
@@ -217,7 +217,7 @@ namespace Meridian.Tests
 		public void M9_TheArrowPointerDragsOnPhonesAndItsTickButtonTapsWhatLiesUnderIt ()
 		{
 			Start (RuntimePlatform.Android, "胸腔");
-			Play.Do ("click 精准定位", "frames 3");
+			Play.Do ("click 功能", "click 精准定位", "frames 3");
 			Assert.True (M.ArrawImage.gameObject.activeSelf);
 			var needle = ((RectTransform)Play.Find ("zhenImage").transform).ScreenRect.center;
 			Vector2 tip = M.ArrawImage.transform.position, move = (Vector2)OnScreen ("中府") - tip;
@@ -445,7 +445,7 @@ namespace Meridian.Tests
 		public void TheTestCountsAWrongPointAsWrongAndAsksEveryCommonPointOnceARound ()
 		{
 			Start (RuntimePlatform.WindowsPlayer, "胸腔");
-			Play.Do ("click 找穴测试", "frames 2");
+			Play.Do ("click 功能", "click 找穴测试", "frames 2");
 			Tap (Chest.First (p => p != Asked));
 			Assert.True (M.ErrorPanel.activeSelf);
 			Assert.False (M.InfoImage.gameObject.activeSelf);

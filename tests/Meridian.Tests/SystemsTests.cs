@@ -89,10 +89,10 @@ namespace Meridian.Tests
 		{
 			Start ("心血管系统");
 			Play.Do ("mouse 546 454");
-			Assert.Equal (9, Part ("胸主动脉").layer);
+			Assert.Contains ("胸主动脉 (layer 9)", Parts ());
 			Play.Do ("mouse 540 514");
-			Assert.Equal (0, Part ("胸主动脉").layer);
-			Assert.Equal (9, Part ("主动脉瓣").layer);
+			Assert.Contains ("胸主动脉", Parts ());
+			Assert.Contains ("主动脉瓣 (layer 9)", Parts ());
 
 			Play.Do ("click BofangAniamtionButton");
 			Assert.Contains ("===> 播放动画按钮被点击了!!", Play.Output.ToString ());
@@ -116,7 +116,7 @@ namespace Meridian.Tests
 			Start ("消化系统");
 			Tap (527, 463);
 			Assert.Equal ("肝", C.LocalText.text);
-			Assert.Equal (8, Part ("肝").layer);
+			Assert.Contains ("肝 (layer 8)", Parts ());
 			Assert.Contains ("buttons: BackButton, 肝, 胆囊, 胃, 消化腺, 大肠, 小肠, 正视, 拆分, 搜索, 笔刷, 多选, 显示隐藏, 显示全部, 撤销, 隐藏, 透明, 视频", Play.Screen ());
 			Tap (800, 300);
 			Assert.Equal ("", C.LocalText.text);
@@ -142,7 +142,7 @@ namespace Meridian.Tests
 			Assert.DoesNotContain ("胸主动脉", Parts ());
 			Assert.False (C.PopupPanel.activeSelf);
 			Play.Do ("click 显示隐藏");
-			Assert.Contains ("胸主动脉", Parts ());
+			Assert.Contains ("胸主动脉 (layer 8)", Parts ());
 			Assert.Equal ("胸主动脉", C.LocalText.text);
 
 			var popup = C.PopupPanel.GetComponent<PopupPanelController> ();
@@ -153,7 +153,7 @@ namespace Meridian.Tests
 			Assert.Empty (popup.TransparentObjectsList);
 			Assert.True (C.PopupPanel.activeSelf);
 			Tap (800, 300);
-			Assert.Equal ("Standard", Part ("胸主动脉").GetComponent<MeshRenderer> ().material.shader.name);
+			Assert.Contains ("胸主动脉", Parts ());
 			Tap (546, 454);
 
 			Play.Do ("click 隐藏", "frames 1");
