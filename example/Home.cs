@@ -17,7 +17,7 @@ namespace Example
 			home.TitleText = Build.Text ("TitleText", canvas, "医学三维可视化");
 			Build.Anchor (home.TitleText.gameObject, new Vector2 (0.5f, 1), new Vector2 (0.5f, 1), new Vector2 (0.5f, 1));
 
-			var scroll = Build.UI ("ScrollPanel", canvas, typeof (Image), typeof (ScrollRect), typeof (HomeMouseScrollController));
+			var scroll = Build.UI ("ScrollPanel", canvas, typeof (Image), typeof (Mask), typeof (ScrollRect), typeof (HomeMouseScrollController));
 			home.ScrollPanel = scroll;
 			Build.Anchor (scroll, new Vector2 (0.5f, 1), new Vector2 (0.5f, 1), new Vector2 (0.5f, 1));
 			var content = Build.UI ("ContentPanel", scroll, typeof (GridLayoutGroup));
@@ -30,9 +30,10 @@ namespace Example
 				Build.Anchor (Build.Text ("Text", item, module).gameObject, new Vector2 (0, 0), new Vector2 (1, 0), new Vector2 (0.5f, 0));
 			}
 
+			// 滚动条：HomeController 从屏幕右边算它的 x（在卡片右边 90/1920 屏宽处）
 			var bar = Build.Image ("ScrollBarPanel", canvas).gameObject;
 			home.ScrollBarPanel = bar;
-			Build.Anchor (bar, new Vector2 (0.5f, 1), new Vector2 (0.5f, 1), new Vector2 (0.5f, 1));
+			Build.Anchor (bar, Vector2.one, Vector2.one, Vector2.one);
 			home.ScrollBarSliderIamge = Build.Image ("ScrollBarSliderIamge", bar);
 			Build.Anchor (home.ScrollBarSliderIamge.gameObject, new Vector2 (0.5f, 1), new Vector2 (0.5f, 1), new Vector2 (0.5f, 1));
 			home.ScrollBarSliderIamge.gameObject.AddComponent<SliderImageController> ().ScrollRect = scroll.GetComponent<ScrollRect> ();

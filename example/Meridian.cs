@@ -109,6 +109,7 @@ namespace Example
 			text ("Placeholder", input, "请输入穴位名称...");
 			search.ScrollPanel = Build.Anchor (panel ("Panel", input), Vector2.zero, new Vector2 (1, 0), new Vector2 (0.5f, 1)).gameObject;
 			search.ContentPanel = Build.Anchor (Build.UI ("Content", search.ScrollPanel, typeof (GridLayoutGroup)), new Vector2 (0, 1), Vector2.one, new Vector2 (0.5f, 1)).gameObject;
+			search.ScrollPanel.AddComponent<Mask> ();
 			search.ScrollPanel.AddComponent<ScrollRect> ().content = (RectTransform)search.ContentPanel.transform;
 			search.ScrollPanel.GetComponent<ScrollRect> ().horizontal = false;
 			button ("searchItem", search.ContentPanel, "").gameObject.AddComponent<SearchItemController> ();
@@ -145,6 +146,7 @@ namespace Example
 			pop.CloseButton = at (button ("closeButton", info.gameObject), 1, 1, 1, 1);
 			m.InfoPanel = Build.UI ("infoPanel", info.gameObject);
 			pop.InfoPanelRt = at ((RectTransform)m.InfoPanel.transform, 0.5f, 1, 0.5f, 1);
+			info.gameObject.AddComponent<Mask> ();
 			info.gameObject.AddComponent<ScrollRect> ().content = pop.InfoPanelRt;
 			Text popText (string name, string s)
 			{

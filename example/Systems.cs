@@ -92,7 +92,7 @@ namespace Example
 			c.InputField = rp.InputField = input.GetComponent<InputField> ();
 			var ifc = input.GetComponent<InputFieldController> ();
 			ifc.prevalue = "";
-			ifc.ResultPanel = Build.UI ("ResultPanel", input, typeof (Image), typeof (ScrollRect));
+			ifc.ResultPanel = Build.UI ("ResultPanel", input, typeof (Image), typeof (Mask), typeof (ScrollRect));
 			Build.Anchor (ifc.ResultPanel, Vector2.zero, new Vector2 (1, 0), new Vector2 (0.5f, 1)).sizeDelta = Vector2.zero;
 			ifc.ContentPanel = Build.UI ("ContentPanel", ifc.ResultPanel, typeof (GridLayoutGroup));
 			ifc.ResultPanel.GetComponent<ScrollRect> ().content = Build.Anchor (ifc.ContentPanel, new Vector2 (0, 1), Vector2.one, new Vector2 (0.5f, 1));
@@ -147,7 +147,7 @@ namespace Example
 			c.VideodataButton.image.sprite = vdc.VideosButtonSprites [0];
 			vdc.VideoPngs = sysSprites ("VideoPng", 9);
 			vdc.LeftPanel = left;
-			vdc.bgPanel = Build.Inactive (Build.UI ("bgPanel", c.VideodataButton, typeof (Image), typeof (ScrollRect)));
+			vdc.bgPanel = Build.Inactive (Build.UI ("bgPanel", c.VideodataButton, typeof (Image), typeof (Mask), typeof (ScrollRect)));
 			Build.Anchor (vdc.bgPanel, new Vector2 (0, 1), new Vector2 (0, 1), new Vector2 (0, 1));
 			vdc.contentPanel = Build.UI ("contentPanel", vdc.bgPanel, typeof (GridLayoutGroup));
 			vdc.bgPanel.GetComponent<ScrollRect> ().content = Build.Anchor (vdc.contentPanel, new Vector2 (0, 1), Vector2.one, new Vector2 (0.5f, 1));

@@ -46,15 +46,17 @@ namespace UnityEngine
 				return false;
 			var canvas = c.GetComponentInParent<Canvas> ();
 			var r = rt.ScreenRect;
-			if (canvas == null || !canvas.enabled || !r.Overlaps (new Rect (0, 0, Screen.width, Screen.height)))
+			if (canvas == null || !canvas.enabled || !showsIn (r, new Rect (0, 0, Screen.width, Screen.height)))
 				return false;
 			for (var t = c.transform; t != null; t = t.parent) {
 				var m = t.gameObject.GetComponent<Mask> ();
-				if (m != null && m.enabled && !r.Overlaps (((RectTransform)t).ScreenRect))
+				if (m != null && m.enabled && !showsIn (r, ((RectTransform)t).ScreenRect))
 					return false;
 			}
 			return true;
 		}
+		// 至少有一个像素落在区域里（相邻矩形在浮点误差内的重叠不算）
+		static bool showsIn (Rect r, Rect area) => Mathf.Min (r.xMax, area.xMax) - Mathf.Max (r.xMin, area.xMin) >= 1 && Mathf.Min (r.yMax, area.yMax) - Mathf.Max (r.yMin, area.yMin) >= 1;
 	}
 }
 

@@ -42,8 +42,14 @@ namespace Meridian.Tests
 			float top = content.anchoredPosition.y;
 			Play.Do ("mouse 400 300", "scroll -3");
 			Assert.True (content.anchoredPosition.y > top + 20);
+			// 滚到底：卡片不盖住标题（点标题不打开模块），滚动条在卡片右边
+			var title = ((RectTransform)Play.Find ("TitleText").transform).ScreenRect.center;
+			Play.Do ("scroll -10", $"mouse {title.x} {title.y}", "down 0", "up 0", "frames 1");
+			Assert.DoesNotContain ("[scene] load 1", Play.Output.ToString ());
+			var bar = ((RectTransform)Play.Find ("ScrollBarSliderIamge").transform).ScreenRect;
+			Assert.True (bar.xMin > scroll.ScreenRect.xMax);
 
-			var slider = ((RectTransform)Play.Find ("ScrollBarSliderIamge").transform).ScreenRect.center;
+			var slider = bar.center;
 			Play.Do ($"drag {slider.x} {slider.y} {slider.x} {slider.y + 200}");
 			Assert.Equal (0, content.anchoredPosition.y, 1);
 

@@ -194,6 +194,7 @@ namespace Meridian.Tests
 				Assert.Contains ("   " + name, Texts ());
 			Play.Do ("type InputField xyz", "wait 0.5");
 			Assert.Contains ("   无结果!", Play.Screen ());
+			Assert.DoesNotContain ("二尖瓣", Texts ());
 			Play.Do ("type InputField ", "wait 0.5");
 			Assert.Contains ("   输入为空！", Play.Screen ());
 
@@ -283,6 +284,9 @@ namespace Meridian.Tests
 			Assert.Equal (Quaternion.identity, t.rotation);
 			Assert.Equal (Vector3.one, t.localScale);
 			Assert.Contains ("===> 正视", Play.Output.ToString ());
+			// 模型回到屏幕中间：点得中部件
+			Tap (556, 470);
+			Assert.Equal ("胸主动脉", C.LocalText.text);
 			Assert.Equal (0, Player.Errors);
 		}
 

@@ -94,13 +94,13 @@ namespace almevel
 		}
 
 		/// <summary>
-		/// 世界包围盒在屏幕上的矩形（x 向右，y 自屏幕上边向下）
+		/// 世界包围盒在屏幕上的矩形（屏幕坐标，左下为原点：调用者把它的中心当作屏幕上的点，如 RightPanelControler.lookAtOnClick）
 		/// </summary>
 		public static Rect boundsToScreenRect (Bounds bounds)
 		{
 			Vector3 topLeft = Camera.main.WorldToScreenPoint (new Vector3 (bounds.min.x, bounds.max.y, bounds.center.z));
 			Vector3 bottomRight = Camera.main.WorldToScreenPoint (new Vector3 (bounds.max.x, bounds.min.y, bounds.center.z));
-			return new Rect (topLeft.x, Screen.height - topLeft.y, bottomRight.x - topLeft.x, topLeft.y - bottomRight.y);
+			return new Rect (topLeft.x, bottomRight.y, bottomRight.x - topLeft.x, topLeft.y - bottomRight.y);
 		}
 
 		/// <summary>
