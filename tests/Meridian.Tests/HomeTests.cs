@@ -2,7 +2,6 @@
 using System.Globalization;
 using System.Text.RegularExpressions;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 namespace Meridian.Tests
