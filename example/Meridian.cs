@@ -76,9 +76,8 @@ namespace Example
 			m.XiZuButton = region ("xizuButton", "膝足");
 			m.MoreButton = mp.MoreButton = region ("moreButton", "更多");
 
-			// 右上的功能菜单：第一个子物体是它自己的文字，各功能项有图标 "Image"。开场时菜单展开（文字橙色）
+			// 右上的功能菜单：第一个子物体是它自己的文字，各功能项有图标 "Image"。文字是常规的白色：第一帧由脚本收起菜单
 			var func = at (button ("funcButton", canvas, "功能"), 1, 1, 1, 1, -10, -10);
-			func.GetComponentInChildren<Text> ().color = new Color (0.929f, 0.5686f, 0.062745f);
 			var fc = func.gameObject.AddComponent<FuncButtonController> ();
 			Build.Image ("arrowImage", func.gameObject);
 			Button funcItem (string name, string label)
@@ -137,6 +136,7 @@ namespace Example
 			// 中心的视角复位按钮画在方向钮之上（复位时方向钮回到中心）
 			dir.DirButton = button ("dirButton", dir.gameObject);
 			dir.DirButton.gameObject.AddComponent<OnButtonPressed> ();
+			dir.DirButton.gameObject.AddComponent<DragRecognizer> ();
 			dir.LookAtButton = button ("lookAtButton", dir.gameObject);
 
 			// 穴位信息弹框：可滚动的内容 "infoPanel"，四段文字

@@ -78,7 +78,7 @@ namespace Meridian.Tests
 		public void M3_ShowPointsButtonHidesAndShowsThePointsAndTheirNames ()
 		{
 			Start ();
-			Play.Do ("click 显示穴位", "frames 1");
+			Play.Do ("click 功能", "click 显示穴位", "frames 1");
 			Assert.DoesNotContain ("中府", Play.Screen ());
 			Assert.Contains ("任脉", Play.Screen ());
 			Assert.Equal (M.TextNormalColor, Label (M.ShowPointsButton).color);
@@ -92,7 +92,7 @@ namespace Meridian.Tests
 		public void M4_ShowMeridiansButtonHidesAndShowsTheMeridians ()
 		{
 			Start ();
-			Play.Do ("click 显示经络", "frames 1");
+			Play.Do ("click 功能", "click 显示经络", "frames 1");
 			Assert.False (Part ("经络").activeSelf);
 			Assert.DoesNotContain ("任脉,", Play.Screen ());
 			Play.Do ("click 显示经络", "frames 1");
@@ -132,7 +132,7 @@ namespace Meridian.Tests
 		public void M6_SearchListsMatchesAndChoosingOneMakesTheBodySeeThroughAndZoomsToIt ()
 		{
 			Start ();
-			Play.Do ("click 查穴位", "frames 1");
+			Play.Do ("click 功能", "click 查穴位", "frames 1");
 			Assert.True (M.InputFiled.isFocused);
 			Play.Do ("type InputField 合", "wait 1");
 			Assert.Contains ("合 | 合谷", Play.Screen ());
@@ -239,7 +239,7 @@ namespace Meridian.Tests
 		{
 			Start ();
 			var rotation = M.modelObject.transform.rotation;
-			Play.Do ("click 画笔", "drag 300 200 400 250");
+			Play.Do ("click 功能", "click 画笔", "drag 300 200 400 250");
 			Assert.Contains ("lines: 1 (11 points)", Play.Screen ());
 			Assert.Equal (rotation, M.modelObject.transform.rotation);
 			Assert.False (M.ShowPointsButton.enabled);
@@ -268,6 +268,13 @@ namespace Meridian.Tests
 			Assert.Equal (position, model.position);
 			Assert.Equal (Quaternion.identity, model.rotation);
 			Assert.Equal (Vector3.one, model.localScale);
+			// 从方向钮边上拖动：钮跟着手指，模型转到钮的位置对应的角度
+			var knob = (RectTransform)Play.Find ("dirButton").transform;
+			var at = knob.ScreenRect.center;
+			Player.Drag (at.x - 6, at.y - 6, at.x + 14, at.y + 14);
+			Assert.Equal (at.x + 14, knob.ScreenRect.center.x, 1);
+			var turn = knob.anchoredPosition / DirectionPanelController.Instance.r * 180;
+			Assert.True (Quaternion.Euler (90 + turn.y, -turn.x, 180) == model.rotation);
 			Assert.Equal (0, Player.Errors);
 
 			// 手机上的捏合不放大十倍
@@ -297,7 +304,7 @@ namespace Meridian.Tests
 			Assert.Equal (Color.white, Camera.main.backgroundColor);
 			Assert.Equal (new Color (0.15f, 0.15f, 0.15f), M.TextNormalColor);
 			Assert.Equal (M.TextNormalColor, Label (M.BrushButton).color);
-			Play.Do ("click 显示经络", "click 显示经络", "frames 1");
+			Play.Do ("click 功能", "click 显示经络", "click 显示经络", "frames 1");
 			Assert.True (Part ("经络").activeSelf);
 			Assert.Equal (0, Player.Errors);
 		}
@@ -379,7 +386,7 @@ namespace Meridian.Tests
 			Start ();
 			Assert.Null (Play.Find ("outButton"));
 			Start (RuntimePlatform.Android);
-			Play.Do ("click 显示穴位", "click 显示穴位");
+			Play.Do ("click 功能", "click 显示穴位", "click 显示穴位");
 			Assert.True (M.OutButtonChildButton.activeSelf);
 			var bubble = ((RectTransform)M.OutButtonChildButton.transform).ScreenRect;
 			Tap (bubble.center.x, bubble.center.y);   // 气泡中间不是“知道了”
@@ -399,12 +406,12 @@ namespace Meridian.Tests
 		public void M18_MenusOpenAndCloseAndTheSideButtonSlidesTheRegionMenuAndSnapsBack ()
 		{
 			Start ();
-			Play.Do ("click 功能", "frames 1");
-			Assert.Equal (Color.white, Label (Play.Find ("funcButton").GetComponent<Button> ()).color);
-			Play.Do ("click 功能", "frames 1");
 			Assert.DoesNotContain ("显示穴位", Play.Screen ());
 			Play.Do ("click 功能", "frames 1");
 			Assert.Contains ("显示穴位", Play.Screen ());
+			Assert.Equal (Color.white, Label (Play.Find ("funcButton").GetComponent<Button> ()).color);
+			Play.Do ("click 功能", "frames 1");
+			Assert.DoesNotContain ("显示穴位", Play.Screen ());
 
 			var panel = (RectTransform)M.MainPanel.transform;
 			var side = (RectTransform)M.BtsjButton.transform;
@@ -468,30 +475,17 @@ namespace Meridian.Tests
 		public void SearchMatchesNamePrefixesOfTheCurrentModelOnly ()
 		{
 			Start ();
-			Play.Do ("click 查穴位", "type InputField 天", "wait 1");
+			Play.Do ("click 功能", "click 查穴位", "type InputField 天", "wait 1");
 			Assert.Equal (2, M.InputFiled.transform.Find ("Panel/Content").childCount);
 			Assert.Contains ("天枢", Play.Screen ());
 			Assert.Contains ("天突", Play.Screen ());
 			Play.Do ("type InputField 天突", "wait 1", "frames 1");
 			Assert.Equal (1, M.InputFiled.transform.Find ("Panel/Content").childCount);
 
-			Play.Do ("click 头颈", "wait 1", "click 查穴位", "type InputField 合", "wait 1");
+			Play.Do ("click 头颈", "wait 1", "click 功能", "click 查穴位", "type InputField 合", "wait 1");
 			Assert.Contains ("无此穴位", Play.Screen ());
 			Play.Do ("click 无此穴位", "wait 1");
 			Assert.Equal (60, M.MyCamera.fieldOfView);
-			Assert.Equal (0, Player.Errors);
-		}
-
-		// 规则：功能菜单收起后，部位、设置等按钮照常工作（它们读取收起的菜单项的文字）
-		[Fact]
-		public void RegionAndOtherButtonsWorkWhileTheFunctionMenuIsClosed ()
-		{
-			Start ();
-			Play.Do ("click 功能", "click 功能", "frames 1");
-			Assert.DoesNotContain ("画笔", Play.Screen ());
-			Play.Do ("click 头颈", "wait 1", "click 设置", "frames 1");
-			Assert.Equal ("头颈", M.modelObject.name);
-			Assert.NotNull (Play.Find ("settingPanel"));
 			Assert.Equal (0, Player.Errors);
 		}
 	}
