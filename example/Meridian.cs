@@ -93,9 +93,6 @@ namespace Example
 			m.ShowMeridiansButton = funcItem ("showMeridiansButton", "显示经络");
 			m.AccuraeFixedPointsButton = funcItem ("accuratePositioningButton", "精准定位");
 			m.FixedPointsTestButton = funcItem ("pointFindingTestButton", "找穴测试");
-			// 全身时脚本不摆放这两项、收起菜单时把它们隐藏：开场就是隐藏的
-			Build.Inactive (m.AccuraeFixedPointsButton.gameObject);
-			Build.Inactive (m.FixedPointsTestButton.gameObject);
 			m.SearchButton = fc.SearchButton = funcItem ("searchButton", "查穴位");
 			m.SearchButton.gameObject.AddComponent<SearchButtonController> ();
 			m.BrushButton = funcItem ("brushButton", "画笔");

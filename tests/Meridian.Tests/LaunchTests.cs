@@ -25,7 +25,6 @@ namespace Meridian.Tests
 		}
 
 		// 网络的真实时间会落到玩家时钟上（WWW 每帧最多等一帧），所以按条件跑帧，最多 5 秒
-		// 看到弹窗后像用户一样稍等再点（弹窗出现后的下一帧脚本才排好按钮）
 		static void Until (Func<bool> done)
 		{
 			for (int i = 0; i < 150 && !done (); i++)
@@ -98,6 +97,7 @@ namespace Meridian.Tests
 			using (var server = Server ("--type", "0", "--file", file, "--rate", "300")) {
 				Launch (server);
 				Until (Shows ("buttons: 马上更新" + Environment.NewLine));
+				// 看到弹窗后像用户一样稍等再点（弹窗出现后的下一帧脚本才排好按钮）
 				Play.Do ("wait 0.3", "click 马上更新");
 				Until (() => Regex.IsMatch (Play.Screen (), @"\| [1-9][0-9]?(\.[0-9]+)?% \| 等待下载完成\.\."));
 				Until (Shows ("100% | 完成"));
