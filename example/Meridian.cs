@@ -185,7 +185,7 @@ namespace Example
 			load.Img = Build.Image ("Image", m.LoadModelPanel);
 			load.Text = text ("Text", m.LoadModelPanel, "模型加载中...");
 
-			// 精准定位 / 找穴测试时的箭头（手机上拖动针 "zhenImage"），对钩按钮点它尖端下的物体
+			// 精准定位 / 找穴测试时的箭头（拖动针 "zhenImage"），对钩按钮点它尖端下的物体
 			var arraw = m.ArrawImage = at (Build.Image ("arrawImage", canvas), 0, 0, 0, 1);
 			Build.Inactive (arraw.gameObject);
 			Build.Stretch (Build.Image ("zhenImage", arraw.gameObject).gameObject);
@@ -194,7 +194,7 @@ namespace Example
 			arraw.gameObject.AddComponent<ArrawImageController> ();
 			arraw.gameObject.AddComponent<DragRecognizer> ();
 
-			// 手机上右下的 m 站链接与它上方的提示气泡（点右端 "知道了" 关闭）
+			// Android 上右下的 m 站链接与它上方的提示气泡（点右端 "知道了" 关闭）
 			m.OutButton = at (button ("outButton", canvas), 1, 0, 1, 0);
 			m.IKnowButton = at (button ("outTishiButton", m.OutButton.gameObject), 1, 1, 1, 0);
 			m.OutButtonChildButton = m.IKnowButton.gameObject;

@@ -149,6 +149,13 @@ namespace Meridian.Tests
 			Assert.Equal (1, Alpha ("合谷"));
 			Assert.True (Vector2.Distance (OnScreen ("合谷"), new Vector2 (540, 360)) < 2);
 			Assert.NotNull (Part ("合谷").transform.Find ("ps(Clone)"));
+
+			// 两个材质的穴位：选中后的闪烁每帧只续一个协程
+			Play.Do ("type InputField 合", "wait 1");
+			var mr = Part ("合谷").GetComponent<MeshRenderer> ();
+			mr.materials = new[] { mr.material, new Material (mr.material) };
+			Play.Do ("click 合谷", "frames 8");
+			Assert.True (M.coroutines.Count < 4);
 			Assert.Equal (0, Player.Errors);
 		}
 
@@ -212,9 +219,9 @@ namespace Meridian.Tests
 			Assert.Equal (0, Player.Errors);
 		}
 
-		// 手机上拖动箭头的针，让尖端落在中府上，再点对钩
+		// 拖动箭头的针（手机上用触摸，其余平台用鼠标），让尖端落在中府上，再点对钩
 		[Fact]
-		public void M9_TheArrowPointerDragsOnPhonesAndItsTickButtonTapsWhatLiesUnderIt ()
+		public void M9_TheArrowPointerDragsAndItsTickButtonTapsWhatLiesUnderIt ()
 		{
 			Start (RuntimePlatform.Android, "胸腔");
 			Play.Do ("click 功能", "click 精准定位", "frames 3");
@@ -228,9 +235,30 @@ namespace Meridian.Tests
 			Player.Up (0);
 			Play.Do ("frames 3");
 			Assert.True (Vector2.Distance (M.ArrawImage.transform.position, OnScreen ("中府")) < 1);
+			Tap (465, 457);   // Body_Chest：错误提示
 			Play.Do ("click 确定", "frames 2");
 			Assert.Equal ("中府", Pop.Title_1.text);
 			Assert.True (M.InfoImage.gameObject.activeSelf);
+			Assert.False (M.ErrorPanel.activeSelf);
+			// 对钩在一秒内收起了错误提示，关掉弹框马上换部位：之后的错误提示照样一秒后收起
+			Tap (250, 400);
+			Play.Do ("click 头颈", "wait 1", "click 胸腔", "wait 1", "click 功能", "click 精准定位", "frames 2");
+			Tap (465, 457);
+			Assert.True (M.ErrorPanel.activeSelf);
+			Play.Do ("wait 1.2");
+			Assert.False (M.ErrorPanel.activeSelf);
+
+			// 不是手机（如 WebGL）时用鼠标拖针
+			Start (RuntimePlatform.WebGLPlayer, "胸腔");
+			Play.Do ("click 功能", "click 精准定位", "frames 3");
+			needle = ((RectTransform)Play.Find ("zhenImage").transform).ScreenRect.center;
+			tip = M.ArrawImage.transform.position;
+			Player.Mouse (needle.x, needle.y);
+			Player.Down (0);
+			Player.Mouse (needle.x + 6, needle.y);
+			Player.Mouse (needle.x - 94, needle.y + 100);
+			Player.Up (0);
+			Assert.True (Vector2.Distance (M.ArrawImage.transform.position, tip + new Vector2 (-100, 100)) < 1);
 			Assert.Equal (0, Player.Errors);
 		}
 
@@ -385,6 +413,8 @@ namespace Meridian.Tests
 		{
 			Start ();
 			Assert.Null (Play.Find ("outButton"));
+			Start (RuntimePlatform.IPhonePlayer);
+			Assert.Null (Play.Find ("outButton"));
 			Start (RuntimePlatform.Android);
 			Play.Do ("click 功能", "click 显示穴位", "click 显示穴位");
 			Assert.True (M.OutButtonChildButton.activeSelf);
@@ -430,6 +460,10 @@ namespace Meridian.Tests
 			Play.Do ("wait 2");
 			Assert.Equal (0, side.position.x);
 			Assert.True (side.ScreenRect.center.y < at.y - 50);
+			// 同时拖过左边与上边：上边照样挡住
+			at = side.ScreenRect.center;
+			Player.Drag (at.x, at.y, at.x - 100, 720);
+			Assert.True (side.ScreenRect.yMax < 720 - ((RectTransform)M.BackButton.transform).rect.height + 1);
 			Assert.Equal (0, Player.Errors);
 		}
 

@@ -332,8 +332,8 @@ public class MeridianController : MonoBehaviour
                     col.r -= Time.deltaTime * 5;
                 }
                 material.SetColor("_Color", new Color(col.r, col.g, col.b, col.a));
-                startSelected = StartCoroutine(startSelectedState(target));
             }
+            startSelected = StartCoroutine(startSelectedState(target));
         }
 
     }
@@ -642,7 +642,7 @@ public class MeridianController : MonoBehaviour
     {
         InfoText.text = "meridian start处理完毕！";
 
-        if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer)
+        if (Application.platform == RuntimePlatform.Android)
         {
             float x = -0.014992503f * Screen.height;
             float y = 0.041829083f * Screen.height;
@@ -3876,6 +3876,10 @@ public class MeridianController : MonoBehaviour
                 }
             }
 
+        }
+        else if (!ErrorPanel.activeSelf)
+        {
+            isStartHideErr = false;
         }
     }
 

@@ -263,7 +263,7 @@ public class ArrawImageController : MonoBehaviour
 		
 		if(gesture.Phase == ContinuousGesturePhase.Started)
 		{
-			if(Application.platform == RuntimePlatform.WindowsEditor)
+			if(Application.platform != RuntimePlatform.IPhonePlayer && Application.platform != RuntimePlatform.Android)
 			{
 				PointerEventData data = new PointerEventData(EventSystem.current);
 				data.pressPosition = Input.mousePosition;

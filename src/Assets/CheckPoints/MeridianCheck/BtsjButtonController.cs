@@ -190,7 +190,7 @@ public class BtsjButtonController : MonoBehaviour, IPointerEnterHandler, IPointe
 				{
 					pos = new Vector3(0,pos.y,0);
 				}
-				else if(pos.y > Screen.height - MeridianController.Instance.BackButton.GetComponent<RectTransform>().rect.height - rt.rect.height / 2)
+				if(pos.y > Screen.height - MeridianController.Instance.BackButton.GetComponent<RectTransform>().rect.height - rt.rect.height / 2)
 				{
 					pos = new Vector3(pos.x, Screen.height - MeridianController.Instance.BackButton.GetComponent<RectTransform>().rect.height - rt.rect.height / 2, 0);
 				}
