@@ -144,11 +144,11 @@ public class OtherPanelController : MonoBehaviour
     {
         if (AboutButton.gameObject.activeSelf)
             layoutButton(AboutButton);
-        if (AboutButton.gameObject.activeSelf)
+        if (SettingButton.gameObject.activeSelf)
             layoutButton(SettingButton);
-        if (AboutButton.gameObject.activeSelf)
+        if (ShareButton.gameObject.activeSelf)
             layoutButton(ShareButton);
-        if (AboutButton.gameObject.activeSelf)
+        if (LookAtButton.gameObject.activeSelf)
             layoutButton(LookAtButton);
         var btsjW = MeridianController.Instance.BtsjButton.GetComponent<RectTransform>().rect.width;
         var allwidth = 0f;

@@ -112,11 +112,11 @@ public class PopPanelController : MonoBehaviour
         {
             Info_1.rectTransform.anchoredPosition3D = new Vector3(0, info_1_posy, 0);
         }
-        if (Info_2.rectTransform.anchoredPosition3D.y != info_1_posy)
+        if (Info_2.rectTransform.anchoredPosition3D.y != info_2_posy)
         {
             Info_2.rectTransform.anchoredPosition3D = new Vector3(0, info_2_posy, 0);
         }
-        if (Title_2.rectTransform.anchoredPosition3D.y != info_1_posy)
+        if (Title_2.rectTransform.anchoredPosition3D.y != title_2_posy)
         {
             Title_2.rectTransform.anchoredPosition3D = new Vector3(0, title_2_posy, 0);
         }

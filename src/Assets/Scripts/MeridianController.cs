@@ -3147,7 +3147,7 @@ public class MeridianController : MonoBehaviour
             EnabelFindPoint ||
             EnableFindPointTest ||
             obj.name == pointTestName ||
-            (pointTestName != null && obj.name.StartsWith(pointTestName)))
+            (!string.IsNullOrEmpty(pointTestName) && obj.name.StartsWith(pointTestName)))
         {
             foreach (var item in result.Keys)
             {
@@ -3172,7 +3172,7 @@ public class MeridianController : MonoBehaviour
                 EnabelFindPoint ||
                 EnableFindPointTest ||
                 obj.name == pointTestName ||
-                (pointTestName != null && obj.name.StartsWith(pointTestName)))
+                (!string.IsNullOrEmpty(pointTestName) && obj.name.StartsWith(pointTestName)))
             {
                 foreach (var item in NewPointsJD.Keys)
                 {
@@ -3198,7 +3198,7 @@ public class MeridianController : MonoBehaviour
                 EnableFindPointTest ||
                 EnabelFindPoint ||
                 obj.name == pointTestName ||
-                (pointTestName != null && obj.name.StartsWith(pointTestName)))
+                (!string.IsNullOrEmpty(pointTestName) && obj.name.StartsWith(pointTestName)))
             {
                 foreach (var item in MeridianJsonData.Keys)
                 {
@@ -3224,7 +3224,7 @@ public class MeridianController : MonoBehaviour
                 EnableFindPointTest ||
                 EnabelFindPoint ||
                 obj.name == pointTestName ||
-                (pointTestName != null && obj.name.StartsWith(pointTestName)))
+                (!string.IsNullOrEmpty(pointTestName) && obj.name.StartsWith(pointTestName)))
             {
                 if (AllSelectableMeridianList.Contains(obj.name))
                 {
@@ -3243,7 +3243,7 @@ public class MeridianController : MonoBehaviour
                 EnabelFindPoint ||
                 EnableFindPointTest ||
                 obj.name == pointTestName ||
-                (pointTestName != null && obj.name.StartsWith(pointTestName)))
+                (!string.IsNullOrEmpty(pointTestName) && obj.name.StartsWith(pointTestName)))
             {
                 if (AllSelectablePointsList.Contains(obj.name))
                 {
@@ -3264,7 +3264,7 @@ public class MeridianController : MonoBehaviour
             if (EnableFindPointTest)
             {
 
-                if (pointTestName == obj.name || (pointTestName != null && obj.name.StartsWith(pointTestName)))
+                if (pointTestName == obj.name || (!string.IsNullOrEmpty(pointTestName) && obj.name.StartsWith(pointTestName)))
                 {
                     if (FindPointTestTextController.Instance.isTransparent == false)
                     {
