@@ -34,7 +34,9 @@ namespace Meridian.Tests
 			var scroll = (RectTransform)Play.Find ("ScrollPanel").transform;
 			float width = scroll.rect.width;
 			Play.Find ("Canvas").SendMessage ("SetScreenSize", "1280-800");
+			Play.Do ("frames 1");
 			Assert.Equal (800, Screen.height);
+			Assert.True (scroll.rect.width > width);
 			Play.Do ("resize 1080 500");
 			Assert.True (scroll.rect.height < 420);
 

@@ -262,8 +262,6 @@ public class HomeController : MonoBehaviour
 	public void SetScreenSize (string size)
 	{
 		string[] ss = size.Split ('-');
-		screenW = int.Parse (ss [0]);
-		screenH = int.Parse (ss [1]);
 		Screen.SetResolution (int.Parse (ss [0]), int.Parse (ss [1]), false);
 	}
 }
