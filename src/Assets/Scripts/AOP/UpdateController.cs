@@ -87,6 +87,7 @@ public class UpdateController : MonoBehaviour {
                     Debug.Log("===> error");
                     error("出错", "数据解析出错");
                 }
+                sr.Close();
                 
                 if (jsondata != null && jsondata.IsObject) {
                     JsonData isUp = jsondata["need_update"];
