@@ -316,7 +316,7 @@ public class VideoController : MonoBehaviour, IPointerEnterHandler, IPointerExit
 
 
     void Update () {
-        if ((ulong)VideoPlayer.frame >= VideoPlayer.frameCount && VideoPlayer.frameCount != 0 && canPlayTaier2) {
+        if (VideoPlayer.frame >= (long)VideoPlayer.frameCount && VideoPlayer.frameCount != 0 && canPlayTaier2) {
             VideoPlayer.Stop();
             VideoPlayer.clip = Controller.Instance.VideoClips[7];
             Controller.Instance.TitleText.text = VideoPlayer.clip.name;
