@@ -260,6 +260,9 @@ namespace Meridian.Tests
 			Start ("妊娠系统讲解");
 			Play.Do ("click 视频资料", "click 胎儿发育_1", "frames 1");
 			Assert.Equal ("胎儿发育_1", Video.clip.name);
+			// 暂停后再按播放：接着暂停处播，不从头开始
+			Play.Do ("wait 1", "mouse 800 360", "click PlayStopButton", "frames 2", "click PlayStopButton", "frames 1");
+			Assert.True (Video.isPlaying && Video.frame >= 30);
 			Play.Do ("wait 3.5");
 			Assert.Equal ("胎儿发育_2", Video.clip.name);
 			Assert.Equal ("胎儿发育_2", C.TitleText.text);

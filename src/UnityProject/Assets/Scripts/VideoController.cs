@@ -152,7 +152,9 @@ public class VideoController : MonoBehaviour, IPointerEnterHandler, IPointerExit
 
     public void Play() {
         if (VideoPlayer.clip.name == "胎儿发育_1") {
-            VideoPlayer.frame = 0; //第一次从第一帧开始播 后面从第117帧播 调用这个比较费时间 所以要分开写
+            if (!canPlayTaier2) {   //暂停后再播时接着播
+                VideoPlayer.frame = 0; //第一次从第一帧开始播 后面从第117帧播 调用这个比较费时间 所以要分开写
+            }
             StartCoroutine(taire2());
         } else {
             canPlayTaier2 = false;
