@@ -254,7 +254,10 @@ namespace Meridian.Tests
 			Assert.Contains ("[OpenURL] http://www.vendor.example", Play.Output.ToString ());
 
 			Start ("消化系统");
-			Play.Do ("click 视频资料", "click 消化与吸收", "frames 1");
+			// 窗口大小变了：列表首项仍是本系统的视频
+			Play.Do ("click 视频资料", "resize 1280 800", "frames 2");
+			Assert.DoesNotContain ("心脏瓣膜", Texts ());
+			Play.Do ("click 消化与吸收", "frames 1");
 			Assert.Equal ("消化与吸收", Video.clip.name);
 
 			Start ("妊娠系统讲解");

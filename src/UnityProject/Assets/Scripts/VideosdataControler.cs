@@ -30,13 +30,15 @@ public class VideosdataControler : MonoBehaviour {
 
         int textSize = (int)(0.018404908f * Screen.height);
         string name = Controller.Instance.VideoClips[0].name;
-        Item.GetComponent<VideodataItemController>().VideoName = name;
-        if (name.Length > 6) {
-            name = name.Substring(0 , 6) + "..";
+        if (!isResize) {                //缩放时保留按系统选好的首项名称和图片
+            Item.GetComponent<VideodataItemController>().VideoName = name;
+            if (name.Length > 6) {
+                name = name.Substring(0 , 6) + "..";
+            }
+            Item.transform.GetChild(1).GetComponent<Text>().text = name;
+            Item.transform.GetChild(0).GetComponent<Button>().image.sprite = VideoPngs[0];
         }
-        Item.transform.GetChild(1).GetComponent<Text>().text = name;
         Item.transform.GetChild(1).GetComponent<Text>().fontSize = textSize;
-        Item.transform.GetChild(0).GetComponent<Button>().image.sprite = VideoPngs[0];
 
         if (!isResize) {
             int count = 3;
