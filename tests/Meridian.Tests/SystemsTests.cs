@@ -208,6 +208,14 @@ namespace Meridian.Tests
 			Assert.InRange (at.y, 320, 400);
 			Tap (at.x, at.y);
 			Assert.True (C.PopupPanel.activeSelf);
+
+			// 别的结果让皮肤透明、眼睛隐藏后选皮肤：皮肤下的网格复原，眼睛重新显示
+			Start ("妇产科讲解");
+			Play.Do ("click 搜索", "type InputField 膀", "wait 0.5", "click 膀胱", "wait 1.2");
+			Assert.DoesNotContain ("左眼", Parts ());
+			Play.Do ("type InputField F", "wait 0.5", "click Female_Body_Skin", "wait 1.2");
+			Assert.Contains ("左眼", Parts ());
+			Assert.Contains ("右眼", Parts ());
 			Assert.Equal (0, Player.Errors);
 		}
 

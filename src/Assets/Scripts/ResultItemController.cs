@@ -103,6 +103,21 @@ public class ResultItemController : MonoBehaviour
                             }
                             
                         } else if (item.type == 0) {
+                            if (item.obj.name == Controller.Pifu_skin) {//皮肤下的网格都恢复不透明 眼睛重新显示
+                                AlmeVel.Each(Controller.Instance.body.transform.Find("皮肤").gameObject, true, delegate (AlmeVel.EachResult er) {
+                                    MeshRenderer r = er.item.GetComponent<MeshRenderer>();
+                                    if (r) {
+                                        foreach (Material mat in r.materials) {
+                                            if (mat.shader != Controller.Instance.std) {
+                                                mat.shader = Controller.Instance.std;
+                                            }
+                                            Color oldColor = mat.GetColor("_Color");
+                                            mat.SetColor("_Color", new Color(oldColor.r, oldColor.g, oldColor.b, 1));
+                                        }
+                                    }
+                                });
+                                item.obj.transform.parent.Find("眼睛").gameObject.SetActive(true);
+                            }
                             foreach (Material mat in item.obj.GetComponent<MeshRenderer>().materials) {//最后不透明度改为1
                                 if (mat.shader != Controller.Instance.std) {
                                     mat.shader = Controller.Instance.std;
