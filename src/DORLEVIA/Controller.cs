@@ -345,7 +345,7 @@ public class Controller : MonoBehaviour
 
                     }
                     else
-                    if (!CurrentSelectedObjestsList.Contains(hit.collider.gameObject) && hit.collider.gameObject != currentWaitSelectObject && currentWaitSelectObject)
+                    if (!CurrentSelectedObjestsList.Contains(currentWaitSelectObject) && hit.collider.gameObject != currentWaitSelectObject && currentWaitSelectObject)
                     {
                         MeshRenderer currentWaitSelectObjectMr = currentWaitSelectObject.GetComponent<MeshRenderer>();
 
