@@ -50,6 +50,7 @@ public class ProgressImageController : MonoBehaviour, IPointerDownHandler, IPoin
             if (!isDown)
             {
                 isDown = true;
+                preX = Input.mousePosition.x;
             }
         }
     }
