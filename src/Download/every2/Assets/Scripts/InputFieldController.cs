@@ -256,6 +256,10 @@ public class InputFieldController : MonoBehaviour {
                 StartCoroutine(showResultItem(resultObject));
 
             }
+            else
+            {
+                t = 0;
+            }
         }
         else//时间控制
         {
