@@ -105,11 +105,11 @@ public class LeftPanelController : MonoBehaviour
                 {
                     item.SetActive(true);								//显示按钮
 
-                    if (Controller.Instance.ShowSystem == "妇产科讲解")
+                    if (Controller.Instance.ShowSystem == "妇产科讲解" && switchedName == string.Empty)	//已切换器官时（改变窗口大小后重新布局）保留选择后图片
                     {
                         image.sprite = FuchankeButtonsSprites[i * 2];   //妇产科按钮选择前图片
                     }
-                    else if(Controller.Instance.ShowSystem == "循环系统")
+                    else if(Controller.Instance.ShowSystem == "循环系统" && switchedName == string.Empty)
                     {
                         image.sprite = ButtonsSprites[i * 2];		//选择前
                     }
@@ -163,7 +163,10 @@ public class LeftPanelController : MonoBehaviour
             else if (Controller.Instance.ShowSystem == "消化系统")
             {
                 item.SetActive(true);									//显示消化系统相关按钮
-                image.sprite = XiaohuaButtonsSprites[i * 2];
+                if (switchedName == string.Empty)
+                {
+                    image.sprite = XiaohuaButtonsSprites[i * 2];
+                }
                 switch (i)
                 {												//设置按钮的名称
                     case 0:
@@ -195,7 +198,10 @@ public class LeftPanelController : MonoBehaviour
                 {
                     item.SetActive(true);           //显示按钮
                     text.text = "胎儿";
-                    image.sprite = RenshenButtonsSprites[0];
+                    if (switchedName == string.Empty)
+                    {
+                        image.sprite = RenshenButtonsSprites[0];
+                    }
                 }
             }
         }
