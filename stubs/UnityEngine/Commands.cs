@@ -1,6 +1,6 @@
 // Stand-in for the screen and the input devices of the Unity player: the console commands that
 // move the pointer, press buttons and keys, resize the window and print what is visible
-// (see DESIGN.md "The start"). Tests call the same methods.
+// (see the README, "Start"). Tests call the same methods.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,4 +1,4 @@
-// 开发者工具（T1 数据核对 MyText，T2 TestController 的视频画面）
+// 开发者工具（数据核对 MyText，TestController 的视频画面）
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -19,7 +19,7 @@ namespace Meridian.Tests
 		static List<string> Names (string field) => (List<string>)typeof (MyText).GetField (field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue (Play.Find ("MyText").GetComponent<MyText> ());
 
 		[Fact]
-		public void T1_MyTextLoadsEveryRegionModelAndThePointFilesThenStopsAtItsWindowsFolders ()
+		public void MyTextLoadsEveryRegionModelAndThePointFilesThenStopsAtItsWindowsFolders ()
 		{
 			Play.Start ("checker");
 			Play.Do ("frames 10");
@@ -63,7 +63,7 @@ namespace Meridian.Tests
 		}
 
 		[Fact]
-		public void T2_TestControllerShowsTheVideoPlayersRenderTextureOnItsRawImage ()
+		public void TestControllerShowsTheVideoPlayersRenderTextureOnItsRawImage ()
 		{
 			Play.Start ("checker");
 			var raw = Play.Find ("RawImage");
@@ -71,7 +71,7 @@ namespace Meridian.Tests
 			Assert.Same (video.targetTexture, raw.GetComponent<RawImage> ().texture);
 			Play.Do ("wait 1");
 			Assert.Contains ("images: RawImage (RenderTexture 400x400: test frame 3", Play.Screen ());
-			Assert.Equal (1, Player.Errors); // MyText 的 Windows 文件夹（见 T1）
+			Assert.Equal (1, Player.Errors); // MyText 的 Windows 文件夹
 		}
 	}
 }

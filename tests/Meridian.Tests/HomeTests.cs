@@ -1,4 +1,4 @@
-// 首页（H1-H3）与启动画面（L1）
+// 首页与启动画面
 using System.Globalization;
 using System.Text.RegularExpressions;
 using UnityEngine;
@@ -9,7 +9,7 @@ namespace Meridian.Tests
 	public class HomeTests
 	{
 		[Fact]
-		public void H1_TilesOpenTheViewersAndTheMorePanelSlidesInAndOut ()
+		public void TilesOpenTheViewersAndTheMorePanelSlidesInAndOut ()
 		{
 			Play.Start ("home");
 			Play.Do ("click 更多", "wait 1");
@@ -27,7 +27,7 @@ namespace Meridian.Tests
 		}
 
 		[Fact]
-		public void H2_WheelAndScrollBarMoveTheTilesAndLayoutFollowsTheScreen ()
+		public void WheelAndScrollBarMoveTheTilesAndLayoutFollowsTheScreen ()
 		{
 			Play.Start ("home");
 			var content = (RectTransform)Play.Find ("ContentPanel").transform;
@@ -59,7 +59,7 @@ namespace Meridian.Tests
 		}
 
 		[Fact]
-		public void H3_HoveringTheLogoShowsTheCursorImageAndAClickOpensTheCompanySite ()
+		public void HoveringTheLogoShowsTheCursorImageAndAClickOpensTheCompanySite ()
 		{
 			Play.Start ("home");
 			var logo = ((RectTransform)Play.Find ("IcoButton").transform).ScreenRect.center;
@@ -77,7 +77,7 @@ namespace Meridian.Tests
 		static float Alpha () => float.Parse (Regex.Match (Play.Screen (), @"Img \(alpha ([0-9.]+)\)").Groups [1].Value, CultureInfo.InvariantCulture);
 
 		[Fact]
-		public void L1_SplashFadesInAndOutThenLoadsTheMeridianScene ()
+		public void SplashFadesInAndOutThenLoadsTheMeridianScene ()
 		{
 			Play.Start ("splash");
 			float first = Alpha ();

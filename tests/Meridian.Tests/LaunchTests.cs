@@ -1,4 +1,4 @@
-// 启动与更新检查（L2）：更新服务器的替身（stubs/UpdateServer）在本进程里跑在空闲端口上，WWW 经 http_proxy 找到它
+// 启动与更新检查：更新服务器的替身（stubs/UpdateServer）在本进程里跑在空闲端口上，WWW 经 http_proxy 找到它
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -70,7 +70,7 @@ namespace Meridian.Tests
 		}
 
 		[Fact]
-		public void L2_NoUpdateLoadsTheNextSceneAndAnUpdateShowsTheServersPopup ()
+		public void NoUpdateLoadsTheNextSceneAndAnUpdateShowsTheServersPopup ()
 		{
 			using (var server = Server ("--latest", "1.0")) {
 				Launch (server);

@@ -1,4 +1,4 @@
-// 经络穴位场景（M1-M18）与它们依赖的规则：信息查找与前缀去除、找穴测试的对错、搜索匹配
+// 经络穴位场景与它们依赖的规则：信息查找与前缀去除、找穴测试的对错、搜索匹配
 using System.IO;
 using System.Linq;
 using System.Text.Json;
@@ -40,7 +40,7 @@ namespace Meridian.Tests
 			.EnumerateObject ().SelectMany (p => p.Value.EnumerateArray ()).First (e => e.GetProperty ("name").GetString () == name);
 
 		[Fact]
-		public void M1_StartLoadsTheWholeBodyWithEveryMeridianAndPointAndTheData ()
+		public void StartLoadsTheWholeBodyWithEveryMeridianAndPointAndTheData ()
 		{
 			Start ();
 			Assert.Equal ("全身", M.modelObject.name);
@@ -58,7 +58,7 @@ namespace Meridian.Tests
 
 		// 找穴测试在桌面（Windows）上测：那里箭头隐藏，点击直接落在模型上
 		[Fact]
-		public void M2_RegionButtonsReplaceTheModelAndItsCommonPointsBecomeTheTestList ()
+		public void RegionButtonsReplaceTheModelAndItsCommonPointsBecomeTheTestList ()
 		{
 			Start (RuntimePlatform.WindowsPlayer, "头颈");
 			Assert.Equal ("头颈", M.modelObject.name);
@@ -75,7 +75,7 @@ namespace Meridian.Tests
 		}
 
 		[Fact]
-		public void M3_ShowPointsButtonHidesAndShowsThePointsAndTheirNames ()
+		public void ShowPointsButtonHidesAndShowsThePointsAndTheirNames ()
 		{
 			Start ();
 			Play.Do ("click 功能", "click 显示穴位", "frames 1");
@@ -89,7 +89,7 @@ namespace Meridian.Tests
 		}
 
 		[Fact]
-		public void M4_ShowMeridiansButtonHidesAndShowsTheMeridians ()
+		public void ShowMeridiansButtonHidesAndShowsTheMeridians ()
 		{
 			Start ();
 			Play.Do ("click 功能", "click 显示经络", "frames 1");
@@ -102,7 +102,7 @@ namespace Meridian.Tests
 		}
 
 		[Fact]
-		public void M5_TappingAPointOrMeridianShowsItsInfoAndATapOnTheBodyOrSpaceHidesIt ()
+		public void TappingAPointOrMeridianShowsItsInfoAndATapOnTheBodyOrSpaceHidesIt ()
 		{
 			Start ();
 			Tap ("合谷");
@@ -129,7 +129,7 @@ namespace Meridian.Tests
 		}
 
 		[Fact]
-		public void M6_SearchListsMatchesAndChoosingOneMakesTheBodySeeThroughAndZoomsToIt ()
+		public void SearchListsMatchesAndChoosingOneMakesTheBodySeeThroughAndZoomsToIt ()
 		{
 			Start ();
 			Play.Do ("click 功能", "click 查穴位", "frames 1");
@@ -160,7 +160,7 @@ namespace Meridian.Tests
 		}
 
 		[Fact]
-		public void M7_AccuratePositioningRevealsATappedPointAndShowsTheErrorPanelElsewhere ()
+		public void AccuratePositioningRevealsATappedPointAndShowsTheErrorPanelElsewhere ()
 		{
 			Start (RuntimePlatform.WindowsPlayer, "胸腔");
 			Play.Do ("click 功能", "click 精准定位", "frames 2");
@@ -189,7 +189,7 @@ namespace Meridian.Tests
 		}
 
 		[Fact]
-		public void M8_PointFindingTestAsksCommonPointsCountsWrongTapsAndShowsWhereTheAskedPointIs ()
+		public void PointFindingTestAsksCommonPointsCountsWrongTapsAndShowsWhereTheAskedPointIs ()
 		{
 			Start (RuntimePlatform.WindowsPlayer, "胸腔");
 			Play.Do ("click 功能", "click 找穴测试", "frames 2");
@@ -221,7 +221,7 @@ namespace Meridian.Tests
 
 		// 拖动箭头的针（手机上用触摸，其余平台用鼠标），让尖端落在中府上，再点对钩
 		[Fact]
-		public void M9_TheArrowPointerDragsAndItsTickButtonTapsWhatLiesUnderIt ()
+		public void TheArrowPointerDragsAndItsTickButtonTapsWhatLiesUnderIt ()
 		{
 			Start (RuntimePlatform.Android, "胸腔");
 			Play.Do ("click 功能", "click 精准定位", "frames 3");
@@ -263,7 +263,7 @@ namespace Meridian.Tests
 		}
 
 		[Fact]
-		public void M10_TheBrushDrawsWhileDraggingAndSwitchingItOffClearsTheLines ()
+		public void TheBrushDrawsWhileDraggingAndSwitchingItOffClearsTheLines ()
 		{
 			Start ();
 			var rotation = M.modelObject.transform.rotation;
@@ -279,7 +279,7 @@ namespace Meridian.Tests
 		}
 
 		[Fact]
-		public void M11_DragRotatesRightDragPansTheWheelZoomsThePadTurnsAndLookAtResets ()
+		public void DragRotatesRightDragPansTheWheelZoomsThePadTurnsAndLookAtResets ()
 		{
 			Start ();
 			var model = M.modelObject.transform;
@@ -313,7 +313,7 @@ namespace Meridian.Tests
 		}
 
 		[Fact]
-		public void M12_SettingsBackgroundsRecolourTheCameraAndTheButtonTexts ()
+		public void SettingsBackgroundsRecolourTheCameraAndTheButtonTexts ()
 		{
 			Start ();
 			Play.Do ("click 设置", "frames 2", "click grayButton", "frames 1");
@@ -338,7 +338,7 @@ namespace Meridian.Tests
 		}
 
 		[Fact]
-		public void M13_AboutShowsTheAppNameOpensTheSiteAndCallsOnAndroid ()
+		public void AboutShowsTheAppNameOpensTheSiteAndCallsOnAndroid ()
 		{
 			Start ();
 			Play.Do ("click 关于", "frames 2");
@@ -359,7 +359,7 @@ namespace Meridian.Tests
 
 		// 打开分享面板的按钮在各平台都隐藏；面板本身（像按钮那样打开时）会布局、可关闭
 		[Fact]
-		public void M14_TheSharePanelLaysOutWhileItsOpenerIsHiddenOnEveryPlatform ()
+		public void TheSharePanelLaysOutWhileItsOpenerIsHiddenOnEveryPlatform ()
 		{
 			Start (RuntimePlatform.Android);
 			Assert.Null (Play.Find ("shareButton"));
@@ -378,7 +378,7 @@ namespace Meridian.Tests
 		}
 
 		[Fact]
-		public void M15_TheExitButtonQuitsAndOnPhonesEscapeTwiceQuits ()
+		public void TheExitButtonQuitsAndOnPhonesEscapeTwiceQuits ()
 		{
 			Start ();
 			Play.Do ("key Escape");
@@ -398,7 +398,7 @@ namespace Meridian.Tests
 		}
 
 		[Fact]
-		public void M16_TheBackButtonReturnsHomeOnTheDesktop ()
+		public void TheBackButtonReturnsHomeOnTheDesktop ()
 		{
 			Start (RuntimePlatform.Android);
 			Assert.Null (Play.Find ("backButton"));
@@ -409,7 +409,7 @@ namespace Meridian.Tests
 		}
 
 		[Fact]
-		public void M17_AndroidShowsTheTipsBubbleAndTheMobileSiteLink ()
+		public void AndroidShowsTheTipsBubbleAndTheMobileSiteLink ()
 		{
 			Start ();
 			Assert.Null (Play.Find ("outButton"));
@@ -433,7 +433,7 @@ namespace Meridian.Tests
 		}
 
 		[Fact]
-		public void M18_MenusOpenAndCloseAndTheSideButtonSlidesTheRegionMenuAndSnapsBack ()
+		public void MenusOpenAndCloseAndTheSideButtonSlidesTheRegionMenuAndSnapsBack ()
 		{
 			Start ();
 			Assert.DoesNotContain ("显示穴位", Play.Screen ());

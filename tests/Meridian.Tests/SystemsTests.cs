@@ -1,4 +1,4 @@
-// 解剖场景（S1-S11）：心血管、消化、妇产科、妊娠四个系统，以及撤销、搜索匹配、按系统与名称选视频的规则
+// 解剖场景：心血管、消化、妇产科、妊娠四个系统，以及撤销、搜索匹配、按系统与名称选视频的规则
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -25,7 +25,7 @@ namespace Meridian.Tests
 		static void Tap (float x, float y) => Play.Do ($"mouse {x} {y}", "down 0", "up 0", "frames 1");
 
 		[Fact]
-		public void S1_EachSystemStartsWithItsTitleModelCollidersAndLeftButtons ()
+		public void EachSystemStartsWithItsTitleModelCollidersAndLeftButtons ()
 		{
 			Start ("心血管系统");
 			Assert.StartsWith ("texts: 心血管系统 | 心脏 | 动脉 | 静脉 | 正视", Texts ());
@@ -53,7 +53,7 @@ namespace Meridian.Tests
 		}
 
 		[Fact]
-		public void S2_ChoosingAnOrganShowsOnlyItAndTurnsSearchOff ()
+		public void ChoosingAnOrganShowsOnlyItAndTurnsSearchOff ()
 		{
 			Start ("心血管系统");
 			Play.Do ("click 动脉", "frames 1");
@@ -85,7 +85,7 @@ namespace Meridian.Tests
 		}
 
 		[Fact]
-		public void S3_HoverOutlinesThePartAndTheHeartButtonStartsAndStopsTheBeat ()
+		public void HoverOutlinesThePartAndTheHeartButtonStartsAndStopsTheBeat ()
 		{
 			Start ("心血管系统");
 			Play.Do ("mouse 546 454");
@@ -111,7 +111,7 @@ namespace Meridian.Tests
 		}
 
 		[Fact]
-		public void S4_TapAPartSelectsAndNamesItAndOpensThePopup ()
+		public void TapAPartSelectsAndNamesItAndOpensThePopup ()
 		{
 			Start ("消化系统");
 			Tap (527, 463);
@@ -134,7 +134,7 @@ namespace Meridian.Tests
 		}
 
 		[Fact]
-		public void S5_PopupHidesAndMakesTransparentTheRightPanelShowsHiddenAndAllAndUndoes ()
+		public void PopupHidesAndMakesTransparentTheRightPanelShowsHiddenAndAllAndUndoes ()
 		{
 			Start ("心血管系统");
 			Tap (546, 454);
@@ -166,7 +166,7 @@ namespace Meridian.Tests
 		}
 
 		[Fact]
-		public void S6_MultipleChoiceAddsTapsAndSplitDragsOnePartUndoably ()
+		public void MultipleChoiceAddsTapsAndSplitDragsOnePartUndoably ()
 		{
 			Start ("消化系统");
 			Play.Do ("click 多选");
@@ -186,7 +186,7 @@ namespace Meridian.Tests
 		}
 
 		[Fact]
-		public void S7_SearchListsPartsAndVideosAndFocusesTheChosenPart ()
+		public void SearchListsPartsAndVideosAndFocusesTheChosenPart ()
 		{
 			Start ("心血管系统");
 			Play.Do ("click 搜索", "type InputField 瓣", "wait 0.5");
@@ -220,7 +220,7 @@ namespace Meridian.Tests
 		}
 
 		[Fact]
-		public void S8_VideoPlaysFromThePopupPausesSeeksGoesFullScreenAndCloses ()
+		public void VideoPlaysFromThePopupPausesSeeksGoesFullScreenAndCloses ()
 		{
 			Start ("心血管系统");
 			Play.Do ("click 心脏");
@@ -251,7 +251,7 @@ namespace Meridian.Tests
 		}
 
 		[Fact]
-		public void S8_TheVideoListPlaysAClipContinuesFetalDevelopmentAndItsMoreOpensTheVendor ()
+		public void TheVideoListPlaysAClipContinuesFetalDevelopmentAndItsMoreOpensTheVendor ()
 		{
 			Start ("心血管系统");
 			Play.Do ("click 视频资料", "click 血液循环", "frames 1");
@@ -282,7 +282,7 @@ namespace Meridian.Tests
 		}
 
 		[Fact]
-		public void S9_FrontViewButtonAndRotatePanZoomGestures ()
+		public void FrontViewButtonAndRotatePanZoomGestures ()
 		{
 			Start ("心血管系统");
 			var t = C.body.transform;
@@ -305,7 +305,7 @@ namespace Meridian.Tests
 		}
 
 		[Fact]
-		public void S10_BrushDrawsLinesAndSwitchingItOffClearsThem ()
+		public void BrushDrawsLinesAndSwitchingItOffClearsThem ()
 		{
 			Start ("心血管系统");
 			Play.Do ("click 笔刷", "drag 600 300 700 400");
@@ -319,7 +319,7 @@ namespace Meridian.Tests
 		}
 
 		[Fact]
-		public void S11_BackClosesTheVideoThenLeavesTheOrganViewThenGoesHome ()
+		public void BackClosesTheVideoThenLeavesTheOrganViewThenGoesHome ()
 		{
 			Start ("心血管系统");
 			Play.Do ("click 心脏");
@@ -336,7 +336,7 @@ namespace Meridian.Tests
 			Assert.Equal (0, Player.Errors);
 		}
 
-		// 撤销：选中、取消选中、透明、隐藏各自恢复（拆分的位置见 S6），没有可撤销的就说明
+		// 撤销：选中、取消选中、透明、隐藏各自恢复，没有可撤销的就说明
 		[Fact]
 		public void UndoRevertsEachKindOfAction ()
 		{
