@@ -331,7 +331,7 @@ public class MeridianController : MonoBehaviour
                 {
                     col.r -= Time.deltaTime * 5;
                 }
-                material.SetColor("_Color", new Color(col.r, col.g, col.b, col.a));
+                material.SetColor("_Color", col);
             }
             startSelected = StartCoroutine(startSelectedState(target));
         }
@@ -644,11 +644,11 @@ public class MeridianController : MonoBehaviour
 
         if (Application.platform == RuntimePlatform.Android)
         {
-            float x = -0.014992503f * Screen.height;
-            float y = 0.041829083f * Screen.height;
-            float width = 4.788235f * y;
-            OutButton.GetComponent<RectTransform>().sizeDelta = new Vector2(width, y);
-            OutButton.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(x, -x, 0);
+            float offset = -0.014992503f * Screen.height;
+            float height = 0.041829083f * Screen.height;
+            float width = 4.788235f * height;
+            OutButton.GetComponent<RectTransform>().sizeDelta = new Vector2(width, height);
+            OutButton.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(offset, -offset, 0);
 
             changeOutTishiButtonSprite(0);
 
@@ -730,11 +730,11 @@ public class MeridianController : MonoBehaviour
 
         TitlePanel.SetActive(false);
 
-        float x = -(0.008995502f * Screen.height);
-        float y = 0.032983508f * Screen.height;
+        float closeButtonOffset = -(0.008995502f * Screen.height);
+        float closeButtonSize = 0.032983508f * Screen.height;
         RectTransform closeButtonRt = InfoImage.transform.Find("closeButton").GetComponent<RectTransform>();
-        closeButtonRt.sizeDelta = new Vector2(y, y);
-        closeButtonRt.anchoredPosition3D = new Vector3(x, x, 0);
+        closeButtonRt.sizeDelta = new Vector2(closeButtonSize, closeButtonSize);
+        closeButtonRt.anchoredPosition3D = new Vector3(closeButtonOffset, closeButtonOffset, 0);
 
         float maxWidth = MeridianController.PopMaxWidth;
         InfoImage.rectTransform.sizeDelta = new Vector2(maxWidth, 0);
@@ -1171,18 +1171,18 @@ public class MeridianController : MonoBehaviour
 
                 for (int i = 0; i < meridian.childCount; i++)
                 {
-                    var one_meridian = meridian.GetChild(i).GetComponent<MeshRenderer>().material;
-                    if (one_meridian.GetColor("_Color").a != 1)
+                    var material = meridian.GetChild(i).GetComponent<MeshRenderer>().material;
+                    if (material.GetColor("_Color").a != 1)
                     {
                         if (!InputFiled.gameObject.activeSelf || (InputFiled.gameObject.activeSelf && !SearchButtonController.Instance.isTransparent))
                         {
-                            one_meridian.SetColor("_Color", new Color(one_meridian.GetColor("_Color").r, one_meridian.GetColor("_Color").g, one_meridian.GetColor("_Color").b, 1));
+                            material.SetColor("_Color", new Color(material.GetColor("_Color").r, material.GetColor("_Color").g, material.GetColor("_Color").b, 1));
                         }
                     }
 
                     if (InputFiled.gameObject.activeSelf && SearchButtonController.Instance.isTransparent)
                     {
-                        one_meridian.SetColor("_Color", new Color(one_meridian.GetColor("_Color").r, one_meridian.GetColor("_Color").g, one_meridian.GetColor("_Color").b, 0.1f));
+                        material.SetColor("_Color", new Color(material.GetColor("_Color").r, material.GetColor("_Color").g, material.GetColor("_Color").b, 0.1f));
                     }
                     if (!meridian.GetChild(i).gameObject.activeSelf)
                     {
@@ -1739,22 +1739,21 @@ public class MeridianController : MonoBehaviour
             if (t.color.r == TextNormalColor.r)
             {
                 t.color = new Color(0.929f, 0.5686f, 0.062745f);
-                GameObject root = LineRoot;
 
-                GameObject l = Instantiate(Resources.Load<GameObject>("line"));
-                l.name = "line";
+                GameObject line = Instantiate(Resources.Load<GameObject>("line"));
+                line.name = "line";
 
-                l.transform.SetParent(root.transform);
-                var lc = l.GetComponent<LineController>();
+                line.transform.SetParent(LineRoot.transform);
+                var lc = line.GetComponent<LineController>();
                 lc.MainCamera = MyCamera;
                 lc.Enable = true;
                 Color col = new Color(1, 0, 0);
-                l.GetComponent<LineRenderer>().material.SetColor("_Color", col);
+                line.GetComponent<LineRenderer>().material.SetColor("_Color", col);
 
-                l.GetComponent<LineRenderer>().positionCount = 0;
-                l.GetComponent<LineRenderer>().startWidth = brushWidth / 60 * Camera.main.fieldOfView;
-                l.GetComponent<LineRenderer>().endWidth = brushWidth / 60 * Camera.main.fieldOfView;
-                l.GetComponent<LineRenderer>().useWorldSpace = false;
+                line.GetComponent<LineRenderer>().positionCount = 0;
+                line.GetComponent<LineRenderer>().startWidth = brushWidth / 60 * Camera.main.fieldOfView;
+                line.GetComponent<LineRenderer>().endWidth = brushWidth / 60 * Camera.main.fieldOfView;
+                line.GetComponent<LineRenderer>().useWorldSpace = false;
 
 
                 if (EnableTap)
@@ -1927,7 +1926,7 @@ public class MeridianController : MonoBehaviour
                 PointsJsonData = JsonMapper.ToObject(Encoding.UTF8.GetString(www.bytes, 3, www.bytes.Length - 3));
                         foreach (var item in PointsJsonData.Keys)
                         {
-                            foreach (JsonData subitem in PointsJsonData[item] as JsonData)
+                            foreach (JsonData subitem in PointsJsonData[item])
                             {
                                 PointsList.Add(subitem["name"].ToString());
                             }
@@ -1946,7 +1945,7 @@ public class MeridianController : MonoBehaviour
 
                         foreach (var item in jd.Keys)
                         {
-                            foreach (var point in jd[item] as JsonData)
+                            foreach (var point in jd[item])
                             {
                                 CommonPointsList.Add(point.ToString());
                             }
@@ -2056,7 +2055,7 @@ public class MeridianController : MonoBehaviour
                         {
                             if (item == "Neck")
                             {
-                                foreach (JsonData subitem in PointsJsonData[item] as JsonData)
+                                foreach (JsonData subitem in PointsJsonData[item])
                                 {
                                     PointsList.Add(subitem["name"].ToString());
                                 }
@@ -2082,7 +2081,7 @@ public class MeridianController : MonoBehaviour
                             {
                                 continue;
                             }
-                            foreach (var point in jd[item] as JsonData)
+                            foreach (var point in jd[item])
                             {
                                 CommonPointsList.Add(point.ToString());
                             }
@@ -2115,10 +2114,10 @@ public class MeridianController : MonoBehaviour
                 AccuraeFixedPointsButton.GetComponentInChildren<Text>().color = TextNormalColor;
                 ShowPointsButton.GetComponentInChildren<Text>().color = TextNormalColor;
                 ShowMeridiansButton.GetComponentInChildren<Text>().color = TextNormalColor;
-                var i = FixedPointsTestButton.transform.Find("Image").GetComponent<Image>();
-                i.color = new Color(i.color.r, i.color.g, i.color.b, 1);
-                i = AccuraeFixedPointsButton.transform.Find("Image").GetComponent<Image>();
-                i.color = new Color(i.color.r, i.color.g, i.color.b, 1);
+                var image = FixedPointsTestButton.transform.Find("Image").GetComponent<Image>();
+                image.color = new Color(image.color.r, image.color.g, image.color.b, 1);
+                image = AccuraeFixedPointsButton.transform.Find("Image").GetComponent<Image>();
+                image.color = new Color(image.color.r, image.color.g, image.color.b, 1);
 
                 if (SearchController.Instance && SearchController.Instance.Target)
                 {
@@ -2205,10 +2204,10 @@ public class MeridianController : MonoBehaviour
                 AccuraeFixedPointsButton.GetComponentInChildren<Text>().color = TextNormalColor;
                 ShowPointsButton.GetComponentInChildren<Text>().color = TextNormalColor;
                 ShowMeridiansButton.GetComponentInChildren<Text>().color = TextNormalColor;
-                var i = FixedPointsTestButton.transform.Find("Image").GetComponent<Image>();
-                i.color = new Color(i.color.r, i.color.g, i.color.b, 1);
-                i = AccuraeFixedPointsButton.transform.Find("Image").GetComponent<Image>();
-                i.color = new Color(i.color.r, i.color.g, i.color.b, 1);
+                var image = FixedPointsTestButton.transform.Find("Image").GetComponent<Image>();
+                image.color = new Color(image.color.r, image.color.g, image.color.b, 1);
+                image = AccuraeFixedPointsButton.transform.Find("Image").GetComponent<Image>();
+                image.color = new Color(image.color.r, image.color.g, image.color.b, 1);
                 if (SearchController.Instance && SearchController.Instance.Target)
                 {
                     SearchController.Instance.Target = null;
@@ -2255,7 +2254,7 @@ public class MeridianController : MonoBehaviour
 
                         foreach (var item in PointsJsonData.Keys)
                         {
-                            foreach (JsonData subitem in PointsJsonData[item] as JsonData)
+                            foreach (JsonData subitem in PointsJsonData[item])
                             {
                                 PointsList.Add(subitem["name"].ToString());
                             }
@@ -2278,7 +2277,7 @@ public class MeridianController : MonoBehaviour
                             {
                                 continue;
                             }
-                            foreach (var point in jd[item] as JsonData)
+                            foreach (var point in jd[item])
                             {
                                 CommonPointsList.Add(point.ToString());
                             }
@@ -2360,10 +2359,10 @@ public class MeridianController : MonoBehaviour
                   AccuraeFixedPointsButton.GetComponentInChildren<Text>().color = TextNormalColor;
                   ShowPointsButton.GetComponentInChildren<Text>().color = TextNormalColor;
                   ShowMeridiansButton.GetComponentInChildren<Text>().color = TextNormalColor;
-                  var i = FixedPointsTestButton.transform.Find("Image").GetComponent<Image>();
-                  i.color = new Color(i.color.r, i.color.g, i.color.b, 1);
-                  i = AccuraeFixedPointsButton.transform.Find("Image").GetComponent<Image>();
-                  i.color = new Color(i.color.r, i.color.g, i.color.b, 1);
+                  var image = FixedPointsTestButton.transform.Find("Image").GetComponent<Image>();
+                  image.color = new Color(image.color.r, image.color.g, image.color.b, 1);
+                  image = AccuraeFixedPointsButton.transform.Find("Image").GetComponent<Image>();
+                  image.color = new Color(image.color.r, image.color.g, image.color.b, 1);
 
                   if (SearchController.Instance && SearchController.Instance.Target)
                   {
@@ -2414,7 +2413,7 @@ public class MeridianController : MonoBehaviour
 
                         foreach (var item in PointsJsonData.Keys)
                         {
-                            foreach (JsonData subitem in PointsJsonData[item] as JsonData)
+                            foreach (JsonData subitem in PointsJsonData[item])
                             {
                                 PointsList.Add(subitem["name"].ToString());
                             }
@@ -2435,7 +2434,7 @@ public class MeridianController : MonoBehaviour
                             {
                                 continue;
                             }
-                            foreach (var point in jd[item] as JsonData)
+                            foreach (var point in jd[item])
                             {
                                 CommonPointsList.Add(point.ToString());
                                 Debug.Log("====> " + point.ToString());
@@ -2520,10 +2519,10 @@ public class MeridianController : MonoBehaviour
                 AccuraeFixedPointsButton.GetComponentInChildren<Text>().color = TextNormalColor;
                 ShowPointsButton.GetComponentInChildren<Text>().color = TextNormalColor;
                 ShowMeridiansButton.GetComponentInChildren<Text>().color = TextNormalColor;
-                var i = FixedPointsTestButton.transform.Find("Image").GetComponent<Image>();
-                i.color = new Color(i.color.r, i.color.g, i.color.b, 1);
-                i = AccuraeFixedPointsButton.transform.Find("Image").GetComponent<Image>();
-                i.color = new Color(i.color.r, i.color.g, i.color.b, 1);
+                var image = FixedPointsTestButton.transform.Find("Image").GetComponent<Image>();
+                image.color = new Color(image.color.r, image.color.g, image.color.b, 1);
+                image = AccuraeFixedPointsButton.transform.Find("Image").GetComponent<Image>();
+                image.color = new Color(image.color.r, image.color.g, image.color.b, 1);
                 if (SearchController.Instance && SearchController.Instance.Target)
                 {
                     SearchController.Instance.Target = null;
@@ -2546,7 +2545,7 @@ public class MeridianController : MonoBehaviour
                             {
                                 continue;
                             }
-                            foreach (var point in jd[item] as JsonData)
+                            foreach (var point in jd[item])
                             {
                                 CommonPointsList.Add(point.ToString());
                             }
@@ -2596,7 +2595,7 @@ public class MeridianController : MonoBehaviour
                         {
                             if (item == "Arm")
                             {
-                                foreach (JsonData subitem in PointsJsonData[item] as JsonData)
+                                foreach (JsonData subitem in PointsJsonData[item])
                                 {
                                     PointsList.Add(subitem["name"].ToString());
                                 }
@@ -2685,10 +2684,10 @@ public class MeridianController : MonoBehaviour
                 AccuraeFixedPointsButton.GetComponentInChildren<Text>().color = TextNormalColor;
                 ShowPointsButton.GetComponentInChildren<Text>().color = TextNormalColor;
                 ShowMeridiansButton.GetComponentInChildren<Text>().color = TextNormalColor;
-                var i = FixedPointsTestButton.transform.Find("Image").GetComponent<Image>();
-                i.color = new Color(i.color.r, i.color.g, i.color.b, 1);
-                i = AccuraeFixedPointsButton.transform.Find("Image").GetComponent<Image>();
-                i.color = new Color(i.color.r, i.color.g, i.color.b, 1);
+                var image = FixedPointsTestButton.transform.Find("Image").GetComponent<Image>();
+                image.color = new Color(image.color.r, image.color.g, image.color.b, 1);
+                image = AccuraeFixedPointsButton.transform.Find("Image").GetComponent<Image>();
+                image.color = new Color(image.color.r, image.color.g, image.color.b, 1);
                 if (SearchController.Instance && SearchController.Instance.Target)
                 {
                     SearchController.Instance.Target = null;
@@ -2711,7 +2710,7 @@ public class MeridianController : MonoBehaviour
                             {
                                 continue;
                             }
-                            foreach (var point in jd[item] as JsonData)
+                            foreach (var point in jd[item])
                             {
                                 CommonPointsList.Add(point.ToString());
                             }
@@ -2761,7 +2760,7 @@ public class MeridianController : MonoBehaviour
                         {
                             if (item == "KneeFoot")
                             {
-                                foreach (JsonData subitem in PointsJsonData[item] as JsonData)
+                                foreach (JsonData subitem in PointsJsonData[item])
                                 {
                                     PointsList.Add(subitem["name"].ToString());
                                 }
@@ -2868,14 +2867,14 @@ public class MeridianController : MonoBehaviour
 
                 for (int i = 0; i < meridian.childCount; i++)
                 {
-                    var one_meridian = meridian.GetChild(i).GetComponent<MeshRenderer>().material;
-                    if (one_meridian.shader.name != TransparentShareName)
+                    var material = meridian.GetChild(i).GetComponent<MeshRenderer>().material;
+                    if (material.shader.name != TransparentShareName)
                     {
-                        one_meridian.shader = Shader.Find(TransparentShareName);
+                        material.shader = Shader.Find(TransparentShareName);
                     }
-                    if (one_meridian.GetColor("_Color").a != 1)
+                    if (material.GetColor("_Color").a != 1)
                     {
-                        one_meridian.SetColor("_Color", new Color(one_meridian.GetColor("_Color").r, one_meridian.GetColor("_Color").g, one_meridian.GetColor("_Color").b,
+                        material.SetColor("_Color", new Color(material.GetColor("_Color").r, material.GetColor("_Color").g, material.GetColor("_Color").b,
                             1));
                     }
                     if (!meridian.GetChild(i).gameObject.activeSelf)
@@ -2941,7 +2940,7 @@ public class MeridianController : MonoBehaviour
 
                 foreach (var item in PointsJsonData.Keys)
                 {
-                    foreach (JsonData subitem in PointsJsonData[item] as JsonData)
+                    foreach (JsonData subitem in PointsJsonData[item])
                     {
                          
                         PointsList.Add(subitem["name"].ToString());
@@ -2958,7 +2957,7 @@ public class MeridianController : MonoBehaviour
                 NewPointsJD = JsonMapper.ToObject(Encoding.UTF8.GetString(www.bytes, 3, www.bytes.Length - 3));
                 foreach (var item in NewPointsJD.Keys)
                 {
-                    foreach (JsonData subitem in NewPointsJD[item] as JsonData)
+                    foreach (JsonData subitem in NewPointsJD[item])
                     {
                         NewPointsList.Add(subitem["name"].ToString());
                     }
@@ -2973,7 +2972,7 @@ public class MeridianController : MonoBehaviour
                 Debug.Log("===>" + www.text);
                 MeridianJsonData = JsonMapper.ToObject(Encoding.UTF8.GetString(www.bytes, 3, www.bytes.Length - 3));
 
-                foreach (JsonData subitem in MeridianJsonData["Meridian"] as JsonData)
+                foreach (JsonData subitem in MeridianJsonData["Meridian"])
                 {
                     MeridianList.Add(subitem["name"].ToString());
                 }
@@ -2989,7 +2988,7 @@ public class MeridianController : MonoBehaviour
 
                 foreach (var item in jd.Keys)
                 {
-                    foreach (var point in jd[item] as JsonData)
+                    foreach (var point in jd[item])
                     {
                         CommonPointsList.Add(point.ToString());
                     }
@@ -3020,18 +3019,18 @@ public class MeridianController : MonoBehaviour
     public bool CheckGUIRaycastObjects()
     {
         var ret = false;
-        var arr = Input.touches;
+        var touches = Input.touches;
         
         for (var i = 0; i < Input.touches.Length; i++)
         {
             var pointerData = new PointerEventData(EventSystem.current)
             {
-                pressPosition = arr[i].position,
-                position = arr[i].position
+                pressPosition = touches[i].position,
+                position = touches[i].position
             };
 
             var list = new List<RaycastResult>();
-            GRUI.GetComponent<UnityEngine.UI.GraphicRaycaster>().Raycast(pointerData, list);
+            GRUI.GetComponent<GraphicRaycaster>().Raycast(pointerData, list);
             hitUIResultList = list;
             InfoText.text = "gui：" + list.Count;
             if (list.Count > 0)
@@ -3109,8 +3108,7 @@ public class MeridianController : MonoBehaviour
         Debug.Log("===> 存在 " + obj.name);
 
         
-        var result = PointsJsonData;
-        bool istrue = false;
+        bool found = false;
 
 
         PopPanelController popPanelController = InfoImage.gameObject.GetComponent<PopPanelController>();
@@ -3149,15 +3147,14 @@ public class MeridianController : MonoBehaviour
             obj.name == pointTestName ||
             (!string.IsNullOrEmpty(pointTestName) && obj.name.StartsWith(pointTestName)))
         {
-            foreach (var item in result.Keys)
+            foreach (var item in PointsJsonData.Keys)
             {
-                foreach (JsonData subitem in result[item] as JsonData)
+                foreach (JsonData subitem in PointsJsonData[item])
                 {
-                    var meridianName = subitem["name"];
-                    var name = meridianName.ToString();
+                    var name = subitem["name"].ToString();
                     if (obj.name.StartsWith(name))
                     {
-                        istrue = true;
+                        found = true;
                         updateInfo(true, subitem);
                         break;
                     }
@@ -3165,7 +3162,7 @@ public class MeridianController : MonoBehaviour
             }
         }
 
-        if (!istrue)
+        if (!found)
         {
             if (ShowPointsButton.GetComponentInChildren<Text>().color != TextNormalColor ||
                 SearchButton.GetComponentInChildren<Text>().color != TextNormalColor ||
@@ -3176,13 +3173,12 @@ public class MeridianController : MonoBehaviour
             {
                 foreach (var item in NewPointsJD.Keys)
                 {
-                    foreach (JsonData subitem in NewPointsJD[item] as JsonData)
+                    foreach (JsonData subitem in NewPointsJD[item])
                     {
-                        var meridianName = subitem["name"];
-                        var name = meridianName.ToString();
+                        var name = subitem["name"].ToString();
                         if (obj.name.StartsWith(name))
                         {
-                            istrue = true;
+                            found = true;
                             updateInfo(true, subitem);
                             break;
                         }
@@ -3191,7 +3187,7 @@ public class MeridianController : MonoBehaviour
             }
         }
 
-        if (!istrue)
+        if (!found)
         {
             if (ShowMeridiansButton.GetComponentInChildren<Text>().color != TextNormalColor ||
                 SearchButton.GetComponentInChildren<Text>().color != TextNormalColor ||
@@ -3202,12 +3198,12 @@ public class MeridianController : MonoBehaviour
             {
                 foreach (var item in MeridianJsonData.Keys)
                 {
-                    foreach (JsonData subitem in MeridianJsonData[item] as JsonData)
+                    foreach (JsonData subitem in MeridianJsonData[item])
                     {
                         var meridianName = subitem["name"];
                         if (meridianName.ToString() == obj.name)
                         {
-                            istrue = true;
+                            found = true;
                             updateInfo(false, subitem);
                             break;
                         }
@@ -3216,7 +3212,7 @@ public class MeridianController : MonoBehaviour
             }
         }
 
-        if (!istrue)
+        if (!found)
         {
             Debug.Log("===> " + obj.name + " 没有信息文本");
             if (ShowMeridiansButton.GetComponentInChildren<Text>().color != TextNormalColor ||
@@ -3228,7 +3224,6 @@ public class MeridianController : MonoBehaviour
             {
                 if (AllSelectableMeridianList.Contains(obj.name))
                 {
-                    popPanelController = InfoImage.gameObject.GetComponent<PopPanelController>();
 
                     popPanelController.Title_1.text = obj.name;
                     popPanelController.Info_1.text = "信息正在完善中...";
@@ -3247,7 +3242,6 @@ public class MeridianController : MonoBehaviour
             {
                 if (AllSelectablePointsList.Contains(obj.name))
                 {
-                    popPanelController = InfoImage.gameObject.GetComponent<PopPanelController>();
 
                     popPanelController.Title_1.text = obj.name;
                     popPanelController.Info_1.text = "信息正在完善中...";
@@ -3359,29 +3353,29 @@ public class MeridianController : MonoBehaviour
     {
 
         var name = jsonData["name"].ToString();
-        var d = isPoint ? jsonData["positioning"].ToString() : jsonData["xunxing"].ToString();
-        var s = isPoint ? jsonData["attending"].ToString() : jsonData["zhuzhi"].ToString();
-        if (d.StartsWith("循行："))
+        var info1 = isPoint ? jsonData["positioning"].ToString() : jsonData["xunxing"].ToString();
+        var info2 = isPoint ? jsonData["attending"].ToString() : jsonData["zhuzhi"].ToString();
+        if (info1.StartsWith("循行："))
         {
-            d = d.Substring(3);
+            info1 = info1.Substring(3);
         }
-        else if (d.StartsWith("循行"))
+        else if (info1.StartsWith("循行"))
         {
-            d = d.Substring(2);
+            info1 = info1.Substring(2);
         }
-        if (s.StartsWith("主治："))
+        if (info2.StartsWith("主治："))
         {
-            s = s.Substring(3);
+            info2 = info2.Substring(3);
         }
-        else if (s.StartsWith("主治"))
+        else if (info2.StartsWith("主治"))
         {
-            s = s.Substring(2);
+            info2 = info2.Substring(2);
         }
 
         PopPanelController popPanelController = InfoImage.gameObject.GetComponent<PopPanelController>();
         popPanelController.Title_1.text = name;
-        popPanelController.Info_1.text = d;
-        popPanelController.Info_2.text = s;
+        popPanelController.Info_1.text = info1;
+        popPanelController.Info_2.text = info2;
     }
 
 
@@ -3739,7 +3733,7 @@ public class MeridianController : MonoBehaviour
         }
         else if (gesture.Phase == ContinuousGesturePhase.Updated)
         {
-            float ss = (modelObject.transform.localScale.x);
+            float ss = modelObject.transform.localScale.x;
             ss = ss + (gesture.Delta / 100) * Time.deltaTime * scrollScale;
             if (ss < 0.1f)
             {
