@@ -200,7 +200,7 @@ public class Controller : MonoBehaviour
                             {
                                 isAddMeshCollider = false;
                             }
-                            if (er.item.name == "Female_Body_Skin") // 给皮肤添加  MeshCollider   MeshCollider
+                            if (er.item.name == Pifu_skin) // 给皮肤添加  MeshCollider   MeshCollider
                             {
                                 isAddMeshCollider = true;
                             }
@@ -622,11 +622,11 @@ public class Controller : MonoBehaviour
         {
             foreach (GameObject go in CurrentSelectedObjestsList)
             {
-                MeshRenderer currentWaitSelectObjectMr = go.GetComponent<MeshRenderer>();
+                MeshRenderer selectedObjectMr = go.GetComponent<MeshRenderer>();
 
                 if (!PopupPanel.GetComponent<PopupPanelController>().TransparentObjectsList.Contains(go))
                 {
-                    foreach (Material m in currentWaitSelectObjectMr.materials)
+                    foreach (Material m in selectedObjectMr.materials)
                     {
                         if (m.shader != std) m.shader = std;
                     }
@@ -634,7 +634,7 @@ public class Controller : MonoBehaviour
                 }
                 else
                 {
-                    foreach (Material m in currentWaitSelectObjectMr.materials)
+                    foreach (Material m in selectedObjectMr.materials)
                     {
                         if (m.shader != transparent)
                         {
@@ -792,10 +792,10 @@ public class Controller : MonoBehaviour
                 { // 如果是多选的话，不执行，当不是多选，才执行...
                     if (CurrentSelectedObjestsList.Count != 0)
                     {
-                        MeshRenderer currentWaitSelectObjectMr = CurrentSelectedObjestsList[0].GetComponent<MeshRenderer>();
+                        MeshRenderer selectedObjectMr = CurrentSelectedObjestsList[0].GetComponent<MeshRenderer>();
                         if (!PopupPanel.GetComponent<PopupPanelController>().TransparentObjectsList.Contains(CurrentSelectedObjestsList[0]))
                         {
-                            foreach (Material m in currentWaitSelectObjectMr.materials)
+                            foreach (Material m in selectedObjectMr.materials)
                             {
                                 if (m.shader != std) m.shader = std;
                             }
@@ -803,7 +803,7 @@ public class Controller : MonoBehaviour
                         }
                         else
                         {
-                            foreach (Material m in currentWaitSelectObjectMr.materials)
+                            foreach (Material m in selectedObjectMr.materials)
                             {
                                 if (m.shader != transparent)
                                 {
@@ -855,7 +855,7 @@ public class Controller : MonoBehaviour
                         LocalText.text = gesture.Selection.transform.parent.name + "--" + gesture.Selection.name;
                     }
 
-                    if (gesture.Selection.name == "Female_Body_Skin") // 皮肤
+                    if (gesture.Selection.name == Pifu_skin) // 皮肤
                     {
                         LocalText.text = "皮肤";
                     }
@@ -903,11 +903,11 @@ public class Controller : MonoBehaviour
                 {
                     foreach (GameObject go in CurrentSelectedObjestsList)
                     {
-                        MeshRenderer currentWaitSelectObjectMr = go.GetComponent<MeshRenderer>();
+                        MeshRenderer selectedObjectMr = go.GetComponent<MeshRenderer>();
 
                         if (!PopupPanel.GetComponent<PopupPanelController>().TransparentObjectsList.Contains(go))
                         {
-                            foreach (Material m in currentWaitSelectObjectMr.materials)
+                            foreach (Material m in selectedObjectMr.materials)
                             {
                                 if (m.shader != std) m.shader = std;
                             }
@@ -915,7 +915,7 @@ public class Controller : MonoBehaviour
                         }
                         else
                         {
-                            foreach (Material m in currentWaitSelectObjectMr.materials)
+                            foreach (Material m in selectedObjectMr.materials)
                             {
                                 if (m.shader != transparent)
                                 {
@@ -994,7 +994,7 @@ public class Controller : MonoBehaviour
                 {
                     if (isUseBody)
                     {
-                        body.transform.Rotate(gesture.DeltaMove.y * Time.deltaTime * 10, -gesture.DeltaMove.x * Time.deltaTime * speed, 0, Space.World);
+                        body.transform.Rotate(gesture.DeltaMove.y * Time.deltaTime * speed, -gesture.DeltaMove.x * Time.deltaTime * speed, 0, Space.World);
                     }
                     else
                     {

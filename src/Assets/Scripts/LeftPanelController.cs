@@ -35,7 +35,7 @@ public class LeftPanelController : MonoBehaviour
     {
         //自动布局UI			动态适应
 
-        isXunhuan = Controller.Instance.ShowSystem == "循环系统" ? true : false;
+        isXunhuan = Controller.Instance.ShowSystem == "循环系统";
 
         SwitchedEnabledObjectList = new List<GameObject>();
 
@@ -235,12 +235,12 @@ public class LeftPanelController : MonoBehaviour
         //2.设置人体器官按钮的位置（此物体得插在视频按钮和返回按钮的中间）
         float posx = 0.014880952f * Screen.height;
         float posy = (Controller.Instance.VideodataButton.GetComponent<RectTransform>().rect.height - Controller.Instance.BackButton.GetComponent<RectTransform>().rect.height) / 2;
-        float height = ((count - 1) * padding + count * transform.GetChild(0).GetComponent<RectTransform>().rect.height + count * transform.GetChild(0).GetComponentInChildren<Text>().preferredHeight);
-        if (height > UnityEngine.Screen.height - Controller.Instance.VideodataButton.GetComponent<RectTransform>().rect.height - Controller.Instance.BackButton.GetComponent<RectTransform>().rect.height)
+        float panelHeight = ((count - 1) * padding + count * transform.GetChild(0).GetComponent<RectTransform>().rect.height + count * transform.GetChild(0).GetComponentInChildren<Text>().preferredHeight);
+        if (panelHeight > Screen.height - Controller.Instance.VideodataButton.GetComponent<RectTransform>().rect.height - Controller.Instance.BackButton.GetComponent<RectTransform>().rect.height)
         {
-            posy = Screen.height / 2f - Controller.Instance.BackButton.GetComponent<RectTransform>().rect.height - height / 2;
+            posy = Screen.height / 2f - Controller.Instance.BackButton.GetComponent<RectTransform>().rect.height - panelHeight / 2;
         }
-        this.GetComponent<RectTransform>().sizeDelta = new Vector2(transform.GetChild(0).GetComponent<RectTransform>().rect.width, height);
+        this.GetComponent<RectTransform>().sizeDelta = new Vector2(transform.GetChild(0).GetComponent<RectTransform>().rect.width, panelHeight);
         this.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(posx, posy, 0);
 
     }

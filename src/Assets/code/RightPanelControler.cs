@@ -96,9 +96,9 @@ public class RightPanelControler : MonoBehaviour
 		for (int i = 0; i < transform.childCount; i++)
 		{
 			RectTransform rectTransform = transform.GetChild (i).GetComponent<RectTransform> ();
-			float deltax = -(padding * i + transform.GetChild (i).GetComponentInChildren<Text> ().preferredHeight * i + rectTransform.rect.height * i);
+			float posy = -(padding * i + transform.GetChild (i).GetComponentInChildren<Text> ().preferredHeight * i + rectTransform.rect.height * i);
 
-			rectTransform.anchoredPosition3D = new Vector3 (0, deltax, 0);
+			rectTransform.anchoredPosition3D = new Vector3 (0, posy, 0);
 		}
 
 		float posx = -(0.01488095f * Screen.height + ShowAllButton.GetComponentInChildren<Text> ().preferredHeight);
@@ -130,17 +130,17 @@ public class RightPanelControler : MonoBehaviour
 		{
 			Controller.Instance.PopupPanel.SetActive (false);
 		}
-		Color Color16 = new Color (1, 1, 1);
-		Color Color17 = new Color (0.9372549f, 0.654902f, 0.2549019f);
+		Color white = new Color (1, 1, 1);
+		Color orange = new Color (0.9372549f, 0.654902f, 0.2549019f);
 
 		if (!isMultipleChoicing)
 		{
-			MultipleChoiceButton.GetComponentInChildren<Text> ().color = Color17;
+			MultipleChoiceButton.GetComponentInChildren<Text> ().color = orange;
 			isMultipleChoicing = true;
 			MultipleChoiceButton.image.sprite = MultipleChoiceSprites [1];
 		} else
 		{
-			MultipleChoiceButton.GetComponentInChildren<Text> ().color = Color16;
+			MultipleChoiceButton.GetComponentInChildren<Text> ().color = white;
 			isMultipleChoicing = false;
 			MultipleChoiceButton.image.sprite = MultipleChoiceSprites [0];
 		}
@@ -203,7 +203,7 @@ public class RightPanelControler : MonoBehaviour
 			popupPanelController.hidedObjectsList.Clear ();
 
 			Vector3 impos = Camera.main.WorldToScreenPoint (Controller.Instance.CurrentModelObject.transform.position);
-			popupPanelController.GetComponent<PopupPanelController> ().SetPositionAndShow (new Vector2 (impos.x, impos.y), Controller.Instance.CurrentModelObject);
+			popupPanelController.SetPositionAndShow (new Vector2 (impos.x, impos.y), Controller.Instance.CurrentModelObject);
 
 			Debug.Log ("===> 显示 " + showObjsNames + "的隐藏状态！");
 		}
@@ -282,12 +282,12 @@ public class RightPanelControler : MonoBehaviour
 			Controller.Instance.PopupPanel.SetActive (false);
 		}
 		InputFieldController ifc = InputField.GetComponent<InputFieldController> ();
-		Color Color16 = new Color (1, 1, 1);
-		Color Color17 = new Color (0.9372549f, 0.654902f, 0.2549019f);
+		Color white = new Color (1, 1, 1);
+		Color orange = new Color (0.9372549f, 0.654902f, 0.2549019f);
 
 		if (!isSearching)
 		{
-			SearchButton.GetComponentInChildren<Text> ().color = Color17;
+			SearchButton.GetComponentInChildren<Text> ().color = orange;
 			List<Button> buttons = new List<Button> ();
 			buttons.Add (SearchButton);
 			makeButton (false, buttons);
@@ -353,7 +353,7 @@ public class RightPanelControler : MonoBehaviour
 			InputField.ActivateInputField ();
 		} else
 		{
-			SearchButton.GetComponentInChildren<Text> ().color = Color16;
+			SearchButton.GetComponentInChildren<Text> ().color = white;
 			List<Button> buttons = new List<Button> ();
 			buttons.Add (SearchButton);
 			makeButton (true, buttons);
@@ -469,19 +469,19 @@ public class RightPanelControler : MonoBehaviour
 		{
 			Controller.Instance.PopupPanel.SetActive (false);
 		}
-		Color Color16 = new Color (1, 1, 1);
-		Color Color17 = new Color (0.9372549f, 0.654902f, 0.2549019f);
+		Color white = new Color (1, 1, 1);
+		Color orange = new Color (0.9372549f, 0.654902f, 0.2549019f);
 
 		if (!isSpliting)
 		{
 			isSpliting = true;
 			SplitButton.image.sprite = SplitSprites [1];
-			SplitButton.GetComponentInChildren<Text> ().color = Color17;
+			SplitButton.GetComponentInChildren<Text> ().color = orange;
 		} else
 		{
 			isSpliting = false;
 			SplitButton.image.sprite = SplitSprites [0];
-			SplitButton.GetComponentInChildren<Text> ().color = Color16;
+			SplitButton.GetComponentInChildren<Text> ().color = white;
 		}
 
 		Controller.Instance.OnSpliting (isSpliting);
@@ -607,18 +607,18 @@ public class RightPanelControler : MonoBehaviour
 					{
 						for (int i = 0; i < showSystemObj.transform.childCount; i++)
 						{
-							Transform transform = showSystemObj.transform.GetChild (i);
-							if (transform.name == Controller.Instance.ShowSystem || transform.name == "人体")
+							Transform child = showSystemObj.transform.GetChild (i);
+							if (child.name == Controller.Instance.ShowSystem || child.name == "人体")
 							{
-								if (!transform.gameObject.activeSelf)
+								if (!child.gameObject.activeSelf)
 								{
-									transform.gameObject.SetActive (true);
+									child.gameObject.SetActive (true);
 								}
 							} else
 							{
-								if (transform.gameObject.activeSelf)
+								if (child.gameObject.activeSelf)
 								{
-									transform.gameObject.SetActive (false);
+									child.gameObject.SetActive (false);
 								}
 							}
 						}
@@ -640,7 +640,7 @@ public class RightPanelControler : MonoBehaviour
 								{
 									isCheck = false;
 								}
-								if (er.item.name == "Female_Body_Skin")
+								if (er.item.name == Controller.Pifu_skin)
 								{
 									isCheck = true;
 								}
@@ -655,7 +655,7 @@ public class RightPanelControler : MonoBehaviour
 								{
 									isCheck = false;
 								}
-								if (er.item.name == "Female_Body_Skin")
+								if (er.item.name == Controller.Pifu_skin)
 								{
 									isCheck = true;
 								}
@@ -901,7 +901,7 @@ public class RightPanelControler : MonoBehaviour
 			foreach (GameObject item in undolist)
 			{
 				showObjsNames += (" " + item.name);
-				if (item.name == "Female_Body_Skin")
+				if (item.name == Controller.Pifu_skin)
 				{
 					GameObject pifuObj = Controller.Instance.body.transform.Find ("皮肤").gameObject;
 					pifuObj.SetActive (true);
@@ -930,7 +930,7 @@ public class RightPanelControler : MonoBehaviour
 			}
 
 			Vector3 impos = Camera.main.WorldToScreenPoint (Controller.Instance.CurrentModelObject.transform.position);
-			popupPanelController.GetComponent<PopupPanelController> ().SetPositionAndShow (new Vector2 (impos.x, impos.y), Controller.Instance.CurrentModelObject);
+			popupPanelController.SetPositionAndShow (new Vector2 (impos.x, impos.y), Controller.Instance.CurrentModelObject);
 
 			Debug.Log ("===> 撤销" + showObjsNames + "的隐藏状态！");
 		}
@@ -949,13 +949,13 @@ public class RightPanelControler : MonoBehaviour
 
 	void Update()
 	{
-		float h = 0.0357142873108387f * Screen.height;
-		if (h < 24)
+		float buttonHeight = 0.0357142873108387f * Screen.height;
+		if (buttonHeight < 24)
 		{
-			h = 24;
+			buttonHeight = 24;
 		}
 		RectTransform rc = GetComponent<RectTransform> ();
-		if (rc.rect.width != h)
+		if (rc.rect.width != buttonHeight)
 		{
 			layout ();
 		}
