@@ -28,7 +28,7 @@ public class InputFieldController : MonoBehaviour {
     }
     public string prevalue;
     Coroutine handleValueCoroutine;
-    float t;
+    float focusTime;
     float maxHeight = 480;
     float screenHeight = 672;
 	float speed = 3;
@@ -125,8 +125,8 @@ public class InputFieldController : MonoBehaviour {
             Regex regex = new Regex("[" + escaped + "]+");//创建正则表达式
             foreach (searchItem item in allSearchItemsLsit)
             {
-                bool b = (item.type == 0 ? regex.IsMatch(item.obj.name) : regex.IsMatch(item.VideoClip.name));//通过正则表达式匹配字符串
-                if (b)
+                bool isMatch = (item.type == 0 ? regex.IsMatch(item.obj.name) : regex.IsMatch(item.VideoClip.name));//通过正则表达式匹配字符串
+                if (isMatch)
                 {
                     searchResult sr = new searchResult();
                     sr.type = item.type;
@@ -227,7 +227,7 @@ public class InputFieldController : MonoBehaviour {
         Rect r = resultObject.GetComponent<MeshRenderer>().bounds.boundsToScreenRect();
 		
         Vector2 center = new Vector2(Screen.width / 2f, Screen.height / 2f);
-        if (t<1)
+        if (focusTime<1)
         {
             if (r.center!= center || ((r.width < minSize.x && r.height < minSize.y)|| (r.width> minSize.x+10 || r.height > minSize.y + 10)))
             {
@@ -252,18 +252,18 @@ public class InputFieldController : MonoBehaviour {
                     float tempS = Controller.Instance.body.transform.localScale.x - Time.deltaTime * speed;//缩小
                     Controller.Instance.body.transform.localScale = new Vector3(tempS, tempS, tempS);
                 }
-                t += Time.deltaTime;//秒计算
+                focusTime += Time.deltaTime;//秒计算
                 StartCoroutine(showResultItem(resultObject));
 
             }
             else
             {
-                t = 0;
+                focusTime = 0;
             }
         }
         else//时间控制
         {
-            t = 0;
+            focusTime = 0;
         }
     }
 

@@ -8,12 +8,12 @@ using almevel;
 public class ResultItemController : MonoBehaviour
 {
     public InputFieldController.searchResult searchResult;
-    private Button b;
+    private Button button;
     private void Start()
     {
-        b = GetComponent<Button>();
-        b.onClick.AddListener(delegate() {
-            Debug.Log("===> 点击了" + b.GetComponentInChildren<Text>().text);
+        button = GetComponent<Button>();
+        button.onClick.AddListener(delegate() {
+            Debug.Log("===> 点击了" + button.GetComponentInChildren<Text>().text);
 
             //点击结果列表 每次切换模型 都要确保 渲染右侧图片
             if (!Controller.Instance.RightPanel.GetComponent<RightPanelControler>().canReShowModel) {
@@ -78,9 +78,9 @@ public class ResultItemController : MonoBehaviour
 
                             if (item.obj.name == Controller.Pifu_skin) {
                                 AlmeVel.Each(Controller.Instance.body.transform.Find("皮肤").gameObject, true, delegate (AlmeVel.EachResult er) {
-                                    MeshRenderer r = er.item.GetComponent<MeshRenderer>();
-                                    if (r) {
-                                        foreach (Material mat in r.materials) {
+                                    MeshRenderer mr = er.item.GetComponent<MeshRenderer>();
+                                    if (mr) {
+                                        foreach (Material mat in mr.materials) {
                                             if (mat.shader != Controller.Instance.transparent) {
                                                 mat.shader = Controller.Instance.transparent;
                                             }
@@ -105,9 +105,9 @@ public class ResultItemController : MonoBehaviour
                         } else if (item.type == 0) {
                             if (item.obj.name == Controller.Pifu_skin) {//皮肤下的网格都恢复不透明 眼睛重新显示
                                 AlmeVel.Each(Controller.Instance.body.transform.Find("皮肤").gameObject, true, delegate (AlmeVel.EachResult er) {
-                                    MeshRenderer r = er.item.GetComponent<MeshRenderer>();
-                                    if (r) {
-                                        foreach (Material mat in r.materials) {
+                                    MeshRenderer mr = er.item.GetComponent<MeshRenderer>();
+                                    if (mr) {
+                                        foreach (Material mat in mr.materials) {
                                             if (mat.shader != Controller.Instance.std) {
                                                 mat.shader = Controller.Instance.std;
                                             }

@@ -15,14 +15,13 @@ public class RootCanvasController : MonoBehaviour {
 
     private void layout() {
         float topValue = -(0.014880952f * Screen.height);
-        float value3 = -(0.005952381f * Screen.height);
+        float localNameTop = -(0.005952381f * Screen.height);
         float fontSize = 0.029761905f * Screen.height;
-        float value4 = 0.020833334f * Screen.height;
 
         TitleText.rectTransform.anchoredPosition3D = new Vector3(0, topValue, 0);
         TitleText.fontSize = (int)fontSize;
 
-        LocalNameText.rectTransform.anchoredPosition3D = new Vector3(0, value3, 0);
+        LocalNameText.rectTransform.anchoredPosition3D = new Vector3(0, localNameTop, 0);
         LocalNameText.fontSize = (int)fontSize;
 
         float backButtonWidth = 0.04761905f * Screen.height;

@@ -142,7 +142,7 @@ public class PopupPanelController : MonoBehaviour
         foreach (GameObject go in Controller.Instance.CurrentSelectedObjestsList)
         {
             
-            if (go.name == "Female_Body_Skin")
+            if (go.name == Controller.Pifu_skin)
             {
                 Controller.Instance.body.transform.Find("皮肤").gameObject.SetActive(false);
                 Destroy(go.GetComponent<MeshCollider>());
@@ -167,7 +167,7 @@ public class PopupPanelController : MonoBehaviour
         }
         foreach (GameObject go in Controller.Instance.CurrentSelectedObjestsList)
         {
-            if (go.name == "Female_Body_Skin")
+            if (go.name == Controller.Pifu_skin)
             {
                 go.transform.parent.Find("眼睛").gameObject.SetActive(false);
                 Destroy(go.GetComponent<MeshCollider>());
@@ -421,9 +421,6 @@ public class PopupPanelController : MonoBehaviour
             }
         }
         LeftPanelController left = Controller.Instance.LeftPanel.GetComponent<LeftPanelController>();
-        float  x = Screen.width / 4f;
-        float y = Screen.height / 2f;
-        Vector3 screenPoint = Camera.main.ScreenToWorldPoint(new Vector3(x, y, AlmeVel.Instance.ScreenzToWorldz(Camera.main, bodyModel.transform.position.z)));
         if (isXunhuan)
         {
             if (left.switchedName == "心脏")
@@ -458,7 +455,7 @@ public class PopupPanelController : MonoBehaviour
         LeftPanelController left = Controller.Instance.LeftPanel.GetComponent<LeftPanelController>();
         float x = Screen.width / 4f;
         float y = Screen.height / 2f;
-        Vector3 screenPoint = Camera.main.ScreenToWorldPoint(new Vector3(x, y, AlmeVel.Instance.ScreenzToWorldz(Camera.main, bodyModel.transform.position.z)));
+        Vector3 worldPoint = Camera.main.ScreenToWorldPoint(new Vector3(x, y, AlmeVel.Instance.ScreenzToWorldz(Camera.main, bodyModel.transform.position.z)));
         bodyModel.transform.rotation = Quaternion.identity;
         if (left.switchedName != string.Empty)
         {
@@ -494,7 +491,7 @@ public class PopupPanelController : MonoBehaviour
         {
             bodyModel.transform.position = new Vector3(0f, 0.1f, -8f);
             bodyModel.transform.localScale = new Vector3(2, 2, 2);
-            bodyModel.transform.position = new Vector3(screenPoint.x, bodyModel.transform.position.y, bodyModel.transform.position.z);
+            bodyModel.transform.position = new Vector3(worldPoint.x, bodyModel.transform.position.y, bodyModel.transform.position.z);
         }
         if (!Controller.Instance.RightPanel.GetComponent<RightPanelControler>().canReShowModel)
         {
@@ -516,7 +513,7 @@ public class PopupPanelController : MonoBehaviour
         LeftPanelController left = Controller.Instance.LeftPanel.GetComponent<LeftPanelController>();
         float x = Screen.width / 4f;
         float y = Screen.height / 2f;
-        Vector3 screenPoint = Camera.main.ScreenToWorldPoint(new Vector3(x, y, AlmeVel.Instance.ScreenzToWorldz(Camera.main, bodyModel.transform.position.z)));
+        Vector3 worldPoint = Camera.main.ScreenToWorldPoint(new Vector3(x, y, AlmeVel.Instance.ScreenzToWorldz(Camera.main, bodyModel.transform.position.z)));
         if (left.switchedName != string.Empty)
         {
             switch (left.switchedName)
@@ -539,7 +536,7 @@ public class PopupPanelController : MonoBehaviour
         {
             bodyModel.transform.position = new Vector3(-0.5f, 0, -8);
             bodyModel.transform.localScale = Vector3.one;
-            bodyModel.transform.position = new Vector3(screenPoint.x, bodyModel.transform.position.y, bodyModel.transform.position.z);
+            bodyModel.transform.position = new Vector3(worldPoint.x, bodyModel.transform.position.y, bodyModel.transform.position.z);
         }
         if (!Controller.Instance.RightPanel.GetComponent<RightPanelControler>().canReShowModel)
         {
@@ -561,7 +558,7 @@ public class PopupPanelController : MonoBehaviour
         LeftPanelController left = Controller.Instance.LeftPanel.GetComponent<LeftPanelController>();
         float x = Screen.width / 4f;
         float y = Screen.height / 2f;
-        Vector3 screenPoint = Camera.main.ScreenToWorldPoint(new Vector3(x, y, AlmeVel.Instance.ScreenzToWorldz(Camera.main, bodyModel.transform.position.z)));
+        Vector3 worldPoint = Camera.main.ScreenToWorldPoint(new Vector3(x, y, AlmeVel.Instance.ScreenzToWorldz(Camera.main, bodyModel.transform.position.z)));
         bodyModel.transform.rotation = Quaternion.identity;
         if (clip)
         {
@@ -580,7 +577,7 @@ public class PopupPanelController : MonoBehaviour
                 case "受精卵进入子宫过程":
                     bodyModel.transform.position = new Vector3(-0.5f, 0, -8);
                     bodyModel.transform.localScale = Vector3.one;
-                    bodyModel.transform.position = new Vector3(screenPoint.x, bodyModel.transform.position.y, bodyModel.transform.position.z);
+                    bodyModel.transform.position = new Vector3(worldPoint.x, bodyModel.transform.position.y, bodyModel.transform.position.z);
                     break;
             }
         }
