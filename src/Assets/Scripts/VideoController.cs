@@ -67,20 +67,20 @@ public class VideoController : MonoBehaviour, IPointerEnterHandler, IPointerExit
                 PlayStopButton.GetComponent<RectTransform>().sizeDelta = containerSize * 1.5f;
                 QuanPingButton.GetComponent<RectTransform>().sizeDelta = containerSize;
 
-                float value2 = -(20 / 600f) * rt.rect.width;
-                CloseButton.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(value2, 0, 0);
-                QuanPingButton.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(value2, 0, 0);
+                float buttonX = -(20 / 600f) * rt.rect.width;
+                CloseButton.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(buttonX, 0, 0);
+                QuanPingButton.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(buttonX, 0, 0);
             } else {
                 isFullScreen = false;
                 Controller.Instance.BackButton.gameObject.SetActive(true);
                 QuanPingButton.image.sprite = QuanpingSprites[0];
-                float v1 = 20f;
-                rt.anchoredPosition3D = new Vector3(v1, 0, 0);
+                float space = 20f;
+                rt.anchoredPosition3D = new Vector3(space, 0, 0);
 
-                float width = Screen.width / 2f - v1 * 2;
+                float width = Screen.width / 2f - space * 2;
                 float height = VideoPlayer.clip.height / (float)VideoPlayer.clip.width * width;
                 rt.sizeDelta = new Vector2(width, height);
-                rt.anchoredPosition3D = new Vector3(v1, 0, 0);
+                rt.anchoredPosition3D = new Vector3(space, 0, 0);
 
                 //适配
                 float itemh = height / 10;
@@ -93,9 +93,9 @@ public class VideoController : MonoBehaviour, IPointerEnterHandler, IPointerExit
                 PlayStopButton.GetComponent<RectTransform>().sizeDelta = containerSize * 1.5f;
                 QuanPingButton.GetComponent<RectTransform>().sizeDelta = containerSize;
 
-                v1 = -(20 / 600f) * rt.rect.width;
-                CloseButton.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(v1, 0, 0);
-                QuanPingButton.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(v1, 0, 0);
+                float buttonX = -(20 / 600f) * rt.rect.width;
+                CloseButton.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(buttonX, 0, 0);
+                QuanPingButton.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(buttonX, 0, 0);
             }
         });
 
@@ -210,22 +210,22 @@ public class VideoController : MonoBehaviour, IPointerEnterHandler, IPointerExit
     }
 
     public void SetSize(Vector2 size) {
-        RenderTexture rt = new RenderTexture((int)size.x, (int)size.y, 16);
+        RenderTexture renderTexture = new RenderTexture((int)size.x, (int)size.y, 16);
         Destroy(VideoPlayer.targetTexture);
         VideoPlayer.targetTexture = null;
-        VideoPlayer.targetTexture = rt;
-        GetComponent<RawImage>().texture = rt;
-        RectTransform p = GetComponent<RectTransform>();
-        float p1 = size.y / size.x * p.rect.width;
-        if (p1 > Screen.height) {
-            p.sizeDelta = new Vector2(size.x / size.y * p.rect.height, p.rect.height);
-            p1 = p.rect.height;
+        VideoPlayer.targetTexture = renderTexture;
+        GetComponent<RawImage>().texture = renderTexture;
+        RectTransform rt = GetComponent<RectTransform>();
+        float height = size.y / size.x * rt.rect.width;
+        if (height > Screen.height) {
+            rt.sizeDelta = new Vector2(size.x / size.y * rt.rect.height, rt.rect.height);
+            height = rt.rect.height;
         } else {
-            p.sizeDelta = new Vector2(p.rect.width, p1);
+            rt.sizeDelta = new Vector2(rt.rect.width, height);
         }
 
         //适配
-        float itemh = p1 / 10;                     
+        float itemh = height / 10;                     
         TopBgImage.rectTransform.sizeDelta = new Vector2(0, itemh);
         BottonBgImage.rectTransform.sizeDelta = new Vector2(0, itemh);
 
@@ -235,23 +235,23 @@ public class VideoController : MonoBehaviour, IPointerEnterHandler, IPointerExit
         PlayStopButton.GetComponent<RectTransform>().sizeDelta = containerSize * 1.5f;
         QuanPingButton.GetComponent<RectTransform>().sizeDelta = containerSize;
 
-        float v1 = -(20 / 600f) * p.rect.width;
-        CloseButton.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(v1, 0, 0);
-        QuanPingButton.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(v1, 0, 0);
+        float buttonX = -(20 / 600f) * rt.rect.width;
+        CloseButton.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(buttonX, 0, 0);
+        QuanPingButton.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(buttonX, 0, 0);
 
-        float progressHeight = (8 / 600f) * p.rect.width; //0.013333334
+        float progressHeight = (8 / 600f) * rt.rect.width;
         if (progressHeight > 4) {
             progressHeight = 4;
         }
         ProgressImage.rectTransform.sizeDelta = new Vector2(0, progressHeight);
 
-        float valueHeight = (20 / 600f) * p.rect.width;
-        if (valueHeight > 10) {                         //  0.033333335
+        float valueHeight = (20 / 600f) * rt.rect.width;
+        if (valueHeight > 10) {
             valueHeight = 10;
         }
         CurrentValueImage.rectTransform.sizeDelta = new Vector2(1.5f * valueHeight, valueHeight);
 
-        int fontSize = (int)(0.04 * p.rect.height);
+        int fontSize = (int)(0.04 * rt.rect.height);
         if (fontSize > 12) {
             fontSize = 12;
         }
@@ -264,7 +264,7 @@ public class VideoController : MonoBehaviour, IPointerEnterHandler, IPointerExit
 
         float width = 0;
         float height = 0;
-        float v1 = 20;
+        float space = 20;
         if (isFullScreen) {
             width = Screen.width;
             height = size.y / size.x * width;
@@ -274,8 +274,8 @@ public class VideoController : MonoBehaviour, IPointerEnterHandler, IPointerExit
             }
             rt.anchoredPosition3D = new Vector3(-width / 2, 0, 0);
         } else {
-            rt.anchoredPosition3D = new Vector3(v1, 0, 0);
-            width = Screen.width / 2f - v1 * 2;
+            rt.anchoredPosition3D = new Vector3(space, 0, 0);
+            width = Screen.width / 2f - space * 2;
             height = size.y / size.x * width;
         }
 
@@ -292,18 +292,18 @@ public class VideoController : MonoBehaviour, IPointerEnterHandler, IPointerExit
         PlayStopButton.GetComponent<RectTransform>().sizeDelta = containerSize * 1.5f;
         QuanPingButton.GetComponent<RectTransform>().sizeDelta = containerSize;
 
-        v1 = -(20 / 600f) * rt.rect.width;
-        CloseButton.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(v1, 0, 0);
-        QuanPingButton.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(v1, 0, 0);
+        float buttonX = -(20 / 600f) * rt.rect.width;
+        CloseButton.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(buttonX, 0, 0);
+        QuanPingButton.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(buttonX, 0, 0);
 
-        float progressHeight = (8 / 600f) * rt.rect.width; //0.013333334
+        float progressHeight = (8 / 600f) * rt.rect.width;
         if (progressHeight > 4) {
             progressHeight = 4;
         }
         ProgressImage.rectTransform.sizeDelta = new Vector2(0, progressHeight);
 
         float valueHeight = (20 / 600f) * rt.rect.width;
-        if (valueHeight > 10) {                         //  0.033333335
+        if (valueHeight > 10) {
             valueHeight = 10;
         }
         CurrentValueImage.rectTransform.sizeDelta = new Vector2(1.5f * valueHeight, valueHeight);

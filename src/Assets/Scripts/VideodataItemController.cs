@@ -11,9 +11,9 @@ public class VideodataItemController : MonoBehaviour {
             button.onClick.AddListener(() => {
                 Debug.Log("===> 点击了 " + VideoName);
                 if (VideoName != Controller.Instance.VideodataButton.GetComponent<VideosdataControler>().moreString) {
-                    PopupPanelController p = Controller.Instance.PopupPanel.GetComponent<PopupPanelController>();
-                    p.tapName = VideoName;
-                    p.showVideoClick();
+                    PopupPanelController popupPanelController = Controller.Instance.PopupPanel.GetComponent<PopupPanelController>();
+                    popupPanelController.tapName = VideoName;
+                    popupPanelController.showVideoClick();
                 }
             });
         }

@@ -20,13 +20,13 @@ public class VideosdataControler : MonoBehaviour {
 
     private void layout(bool isResize = false) {
 
-        RectTransform r = GetComponent<RectTransform>();
+        RectTransform rt = GetComponent<RectTransform>();
         float itemH = 0.09834483f * Screen.height;
         if (itemH < 70) {
             itemH = 70;
         }
         float width = itemH * 1.5784754f;
-        r.sizeDelta = new Vector2(width, itemH);
+        rt.sizeDelta = new Vector2(width, itemH);
 
         int textSize = (int)(0.018404908f * Screen.height);
         string name = Controller.Instance.VideoClips[0].name;
@@ -49,35 +49,35 @@ public class VideosdataControler : MonoBehaviour {
             }
             for (int i = 0; i < count; i++) {
                 if (i != 0) {
-                    GameObject p = Instantiate(Item, contentPanel.transform);
+                    GameObject item = Instantiate(Item, contentPanel.transform);
                     if (i < count - 1) {               //视频资料覆盖了妊娠系统讲解的胎儿发育及影响因素
-                        Button b = p.transform.GetChild(0).GetComponent<Button>();
-                        b.image.sprite = VideoPngs[i + 1];
+                        Button button = item.transform.GetChild(0).GetComponent<Button>();
+                        button.image.sprite = VideoPngs[i + 1];
                         name = Controller.Instance.VideoClips[i].name;
                         if (Controller.Instance.ShowSystem == "妊娠系统讲解") {
                             if (i == 1) {
                                 name = Controller.Instance.VideoClips[5].name;
-                                b.image.sprite = VideoPngs[5];
+                                button.image.sprite = VideoPngs[5];
                             } else if (i == 2) {
                                 name = Controller.Instance.VideoClips[6].name;
-                                b.image.sprite = VideoPngs[7];
+                                button.image.sprite = VideoPngs[7];
                             } else if (i == 3) {
                                 name = Controller.Instance.VideoClips[7].name;
-                                b.image.sprite = VideoPngs[8];
+                                button.image.sprite = VideoPngs[8];
                             }
                         }
-                        p.transform.GetChild(1).GetComponent<Text>().fontSize = textSize;
+                        item.transform.GetChild(1).GetComponent<Text>().fontSize = textSize;
                     } else {
                         name = moreString;
-                        p.transform.GetChild(1).GetComponent<Text>().fontSize = (int)(textSize * 1.5f);
-                        Destroy(p.transform.GetChild(0).gameObject);
-                        p.AddComponent<MoreController>();
+                        item.transform.GetChild(1).GetComponent<Text>().fontSize = (int)(textSize * 1.5f);
+                        Destroy(item.transform.GetChild(0).gameObject);
+                        item.AddComponent<MoreController>();
                     }
                     if (name.Length > 6) {
                         name = name.Substring(0 , 6) + "..";
                     }
-                    p.GetComponent<VideodataItemController>().VideoName = name;
-                    p.transform.GetChild(1).GetComponent<Text>().text = name;
+                    item.GetComponent<VideodataItemController>().VideoName = name;
+                    item.transform.GetChild(1).GetComponent<Text>().text = name;
 
                 } else {
                     Sprite menSprite = VideoPngs[1];
