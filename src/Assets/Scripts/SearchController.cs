@@ -167,10 +167,10 @@ public class SearchController : MonoBehaviour
             Transform parent = model.transform.Find(tran.GetChild(i).name);
             for (int j = 0; parent && j < parent.childCount; j++)
             {
-                Transform tran2 = parent.GetChild(j);
-                if (tran2.name == value || tran2.name.StartsWith(value))
+                Transform point = parent.GetChild(j);
+                if (point.name == value || point.name.StartsWith(value))
                 {
-                    addSearchItem(list, tran2.gameObject);
+                    addSearchItem(list, point.gameObject);
                 }
             }
         }
@@ -178,10 +178,10 @@ public class SearchController : MonoBehaviour
         tran = model.transform.Find("奇穴");
         for (int i = 0; tran && i < tran.childCount; i++)
         {
-            Transform tran2 = tran.GetChild(i);
-            if (tran2.name == value || tran2.name.StartsWith(value))
+            Transform point = tran.GetChild(i);
+            if (point.name == value || point.name.StartsWith(value))
             {
-                addSearchItem(list, tran2.gameObject);
+                addSearchItem(list, point.gameObject);
             }
         }
 
@@ -226,26 +226,26 @@ public class SearchController : MonoBehaviour
     }
 
     //增加搜索到的穴位
-    void addSearchItem(List<GameObject> l, GameObject g)
+    void addSearchItem(List<GameObject> list, GameObject point)
     {
         bool add = true;
         GameObject handledObject = null;
         int handledIndex = -1;
-        foreach (GameObject item in l)
+        foreach (GameObject item in list)
         {
             handledIndex++;
-            if (item.name == g.name)
+            if (item.name == point.name)
             {
                 add = false;
                 break;
             }
-            else if (item.name.StartsWith(g.name))
+            else if (item.name.StartsWith(point.name))
             {
-                handledObject = g;
+                handledObject = point;
                 add = false;
                 break;
             }
-            else if (g.name.StartsWith(item.name))
+            else if (point.name.StartsWith(item.name))
             {
                 add = false;
                 break;
@@ -254,19 +254,19 @@ public class SearchController : MonoBehaviour
 
         if (add)
         {
-            l.Add(g);
+            list.Add(point);
         }
         else if (handledObject)
         {
-            l[handledIndex] = handledObject;
+            list[handledIndex] = handledObject;
         }
     }
 
-    IEnumerator handSearchItem(List<GameObject> l)
+    IEnumerator handSearchItem(List<GameObject> list)
     {
         yield return new WaitForEndOfFrame();
 
-        if (l.Count != ContentPanel.transform.childCount)
+        if (list.Count != ContentPanel.transform.childCount)
         {
             Debug.Log("===> 处理结果：搜索项数量与结果数目不同");
         }
@@ -277,12 +277,12 @@ public class SearchController : MonoBehaviour
             {
                 Transform tran = ContentPanel.transform.GetChild(i);
                 tran.gameObject.SetActive(true);
-                tran.GetComponent<SearchItemController>().TargetObject = l[i];
-                tran.GetComponentInChildren<Text>().text = l[i].name;
+                tran.GetComponent<SearchItemController>().TargetObject = list[i];
+                tran.GetComponentInChildren<Text>().text = list[i].name;
             }
 
             ScrollPanel.GetComponent<ScrollRect>().normalizedPosition = Vector2.one;
-            Debug.Log("===> 处理结果：" + l.Count + "个结果项");
+            Debug.Log("===> 处理结果：" + list.Count + "个结果项");
         }
     }
 
@@ -345,21 +345,21 @@ public class SearchController : MonoBehaviour
 
         float itemHeight = 0.044977512f * Screen.height;
 
-        float scorllMaxHeight = 0;
+        float scrollHeight = 0;
         if (ContentPanel.transform.childCount > 3)// 最多三个搜素项
         {
-            scorllMaxHeight = 3 * itemHeight;
+            scrollHeight = 3 * itemHeight;
         }
         else
         {
-            scorllMaxHeight = ContentPanel.transform.childCount * itemHeight;
+            scrollHeight = ContentPanel.transform.childCount * itemHeight;
         }
 
         float contentHeight = ContentPanel.transform.childCount * itemHeight;
         RectTransform contentRect = ContentPanel.GetComponent<RectTransform>();
         if (contentRect.rect.height != contentHeight)
         {
-            ScrollPanel.GetComponent<RectTransform>().sizeDelta = new Vector2(0, scorllMaxHeight);
+            ScrollPanel.GetComponent<RectTransform>().sizeDelta = new Vector2(0, scrollHeight);
             contentRect.sizeDelta = new Vector2(0, contentHeight);
         }
 

@@ -62,15 +62,14 @@ public class SettingPanelController : MonoBehaviour
         float w = 1.2415459f * h;
         GetComponent<RectTransform>().sizeDelta = new Vector2(w, h);
 
-        float py = 0.13866666f * Screen.width;
-        float oword = 0.026986506f * Screen.height;
-        float oposy = 0.025487257f * Screen.height;
-        float oTextFsie = 0.019490255f * Screen.height;
+        float exitHeight = 0.026986506f * Screen.height;
+        float exitPosY = 0.025487257f * Screen.height;
+        float exitFontSize = 0.019490255f * Screen.height;
 
         RectTransform rect = transform.Find("exitButton").GetComponent<RectTransform>();
-        rect.sizeDelta = new Vector2(0, oword);
-        rect.anchoredPosition3D = new Vector3(0, oposy, 0);
-        rect.gameObject.GetComponentInChildren<Text>().fontSize = (int)oTextFsie;
+        rect.sizeDelta = new Vector2(0, exitHeight);
+        rect.anchoredPosition3D = new Vector3(0, exitPosY, 0);
+        rect.gameObject.GetComponentInChildren<Text>().fontSize = (int)exitFontSize;
 
         float wh = 0.032983508f * Screen.height;
         float posy = -0.004497751f * Screen.height;
@@ -82,25 +81,24 @@ public class SettingPanelController : MonoBehaviour
         //设置灰色、黑色、白色按钮位置
         //黑色间距
         float dx = 0.061284047f * w;
-        float dy = 0.056971513f * Screen.height;
 
         //灰色和白色间距
         float ddx = 0.15564202f * w;
 
-        RectTransform rect2 = transform.Find("grayButton").GetComponent<RectTransform>();
-        grayButton = rect2.gameObject.GetComponent<Button>();
-        rect2.anchoredPosition3D = new Vector3(-(3 * dx + 2 * ddx), rect2.anchoredPosition3D.y, 0);
-        Debug.Log("===> posy:" + rect2.anchoredPosition3D.y);
+        RectTransform buttonRect = transform.Find("grayButton").GetComponent<RectTransform>();
+        grayButton = buttonRect.gameObject.GetComponent<Button>();
+        buttonRect.anchoredPosition3D = new Vector3(-(3 * dx + 2 * ddx), buttonRect.anchoredPosition3D.y, 0);
+        Debug.Log("===> posy:" + buttonRect.anchoredPosition3D.y);
 
-        rect2 = transform.Find("blackButton").GetComponent<RectTransform>();
-        blackButton = rect2.gameObject.GetComponent<Button>();
-        rect2.anchoredPosition3D = new Vector3(-(2 * dx + ddx), rect2.anchoredPosition3D.y, 0);
-        Debug.Log("===> posy:" + rect2.anchoredPosition3D.y);
+        buttonRect = transform.Find("blackButton").GetComponent<RectTransform>();
+        blackButton = buttonRect.gameObject.GetComponent<Button>();
+        buttonRect.anchoredPosition3D = new Vector3(-(2 * dx + ddx), buttonRect.anchoredPosition3D.y, 0);
+        Debug.Log("===> posy:" + buttonRect.anchoredPosition3D.y);
 
-        rect2 = transform.Find("whiteButton").GetComponent<RectTransform>();
-        whiteButton = rect2.gameObject.GetComponent<Button>();
-        rect2.anchoredPosition3D = new Vector3(-(1 * dx), rect2.anchoredPosition3D.y, 0);
-        Debug.Log("===> posy:" + rect2.anchoredPosition3D.y);
+        buttonRect = transform.Find("whiteButton").GetComponent<RectTransform>();
+        whiteButton = buttonRect.gameObject.GetComponent<Button>();
+        buttonRect.anchoredPosition3D = new Vector3(-(1 * dx), buttonRect.anchoredPosition3D.y, 0);
+        Debug.Log("===> posy:" + buttonRect.anchoredPosition3D.y);
 
         float poffsetx = 0.07003891f * w;
         float poffsety = -0.13193403f * Screen.height;

@@ -17,7 +17,7 @@ public class FuncItemButtonController : MonoBehaviour
     {
         if (Img)
         {
-            var txt = base.GetComponentInChildren<Text>();
+            var txt = GetComponentInChildren<Text>();
             var c = txt.color;
             var normalColor = MeridianController.Instance.TextNormalColor;
 

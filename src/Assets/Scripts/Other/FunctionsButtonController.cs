@@ -209,7 +209,7 @@ public class FuncButtonController : MonoBehaviour
                 img1 =
                     MeridianController.Instance.FixedPointsTestButton.transform.Find("Image").GetComponent<Image>();
                 text1.color = new Color(text1.color.r, text1.color.g, text1.color.b, 1f);
-                img1.color = new Color(img1.color.r, img1.color.g, img1.color.b, 1f); ;
+                img1.color = new Color(img1.color.r, img1.color.g, img1.color.b, 1f);
 
 
 

@@ -101,7 +101,7 @@ public class MainPanelController : MonoBehaviour
 
                 if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer)
                 {
-                    item.GetComponentInChildren<Text>().fontSize = (int)((Screen.height * 0.019490255f));
+                    item.GetComponentInChildren<Text>().fontSize = (int)(Screen.height * 0.019490255f);
                     item.GetComponentInChildren<Text>().gameObject.GetComponent<RectTransform>().anchoredPosition3D = Vector3.zero;
                 }
             }
