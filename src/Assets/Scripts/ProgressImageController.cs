@@ -7,7 +7,7 @@ public class ProgressImageController : MonoBehaviour, IPointerDownHandler, IPoin
     private float preX;
     private float t = 0f;
     private bool canP = false;
-    private bool can = false;
+    private bool isDragPaused = false;
     public bool isDown = false;
     // Use this for initialization
     void Start()
@@ -19,9 +19,9 @@ public class ProgressImageController : MonoBehaviour, IPointerDownHandler, IPoin
     {
         if (isDown)
         {
-            if (Mathf.Abs(Input.mousePosition.x - preX) > 2 && !can)
+            if (Mathf.Abs(Input.mousePosition.x - preX) > 2 && !isDragPaused)
             {
-                can = true;
+                isDragPaused = true;
                 Controller.Instance.VideoRawImage.GetComponent<VideoController>().VideoPlayer.Pause();
             }
             float sizeX = Input.mousePosition.x - Controller.Instance.VideoRawImage.transform.position.x;
@@ -30,16 +30,16 @@ public class ProgressImageController : MonoBehaviour, IPointerDownHandler, IPoin
 
             controller.VideoPlayer.frame = (long)((sizeX / Controller.Instance.VideoRawImage.rectTransform.rect.width) * controller.VideoPlayer.frameCount);
             controller.ValueImage.rectTransform.sizeDelta = new Vector2((controller.VideoPlayer.frame / (float)controller.VideoPlayer.frameCount) * controller.ProgressImage.rectTransform.rect.width, 0);
-            float t = controller.VideoPlayer.frame / controller.VideoPlayer.frameRate;
-            controller.CurrentValueText.text = controller.getTimeString((int)t);
+            float seconds = controller.VideoPlayer.frame / controller.VideoPlayer.frameRate;
+            controller.CurrentValueText.text = controller.getTimeString((int)seconds);
 
         }
         else if (!isDown)
         {
             VideoController controller = Controller.Instance.VideoRawImage.GetComponent<VideoController>();
             controller.ValueImage.rectTransform.sizeDelta = new Vector2((controller.VideoPlayer.frame / (float)controller.VideoPlayer.frameCount) * controller.ProgressImage.rectTransform.rect.width, 0);
-            float t = controller.VideoPlayer.frame / controller.VideoPlayer.frameRate;
-            controller.CurrentValueText.text = controller.getTimeString((int)t);
+            float seconds = controller.VideoPlayer.frame / controller.VideoPlayer.frameRate;
+            controller.CurrentValueText.text = controller.getTimeString((int)seconds);
         }
     }
     public void OnPointerDown(PointerEventData eventData)
@@ -60,9 +60,9 @@ public class ProgressImageController : MonoBehaviour, IPointerDownHandler, IPoin
         {
             isDown = false;
         }
-        if (can)
+        if (isDragPaused)
         {
-            can = false;
+            isDragPaused = false;
             Controller.Instance.VideoRawImage.GetComponent<VideoController>().VideoPlayer.Play();
         }
     }
@@ -72,9 +72,9 @@ public class ProgressImageController : MonoBehaviour, IPointerDownHandler, IPoin
         if (isDown)
         {
             isDown = false;
-            if (can)
+            if (isDragPaused)
             {
-                can = false;
+                isDragPaused = false;
                 Controller.Instance.VideoRawImage.GetComponent<VideoController>().VideoPlayer.Play();
             }
         }

@@ -47,15 +47,15 @@ public class DirectionPanelController : MonoBehaviour
     private void layout()
     {
         float y = Screen.height * (10.0f / 1334.0f);
-        float r = Screen.height * (100.0f / 662.0f);
-        if (r < 100)
+        float size = Screen.height * (100.0f / 662.0f);
+        if (size < 100)
         {
-            r = 100;
+            size = 100;
         }
 
         RectTransform rt = GetComponent<RectTransform>();
         rt.anchoredPosition3D = new Vector3(-y, y);
-        rt.sizeDelta = new Vector2(r, r);
+        rt.sizeDelta = new Vector2(size, size);
 
         float bs = Screen.height * (15.0f / 662.0f);
         Up.GetComponent<RectTransform>().sizeDelta = new Vector2(bs * (100 / 150.0f), bs);
@@ -69,7 +69,7 @@ public class DirectionPanelController : MonoBehaviour
         DirButton.GetComponent<RectTransform>().sizeDelta = new Vector2(bs, bs);
         LookAtButton.GetComponent<RectTransform>().sizeDelta = new Vector2(bs3, bs3);
 
-        this.r = r / 2 - (140 / 110.0f) * bs1;
+        r = size / 2 - (140 / 110.0f) * bs1;
     }
 
     private void events()
@@ -86,19 +86,16 @@ public class DirectionPanelController : MonoBehaviour
             {
                 MeridianController.Instance.InfoImage.gameObject.SetActive(false);
                 MeridianController.Instance.ErrorPanel.SetActive(false);
-                //获取model.Body
-                var body = MeridianController.Instance.modelObject.transform;
                 //绕着右方向旋转45度
                 MeridianController.Instance.modelObject.transform.RotateAround(MeridianController.Instance.modelObject.transform.position, Vector3.right, 45);
                 //上下用y旋转半径的 1/4。
                 //本地坐标加值
                 RectTransform t = DirButton.GetComponent<RectTransform>();
-                Vector3 v3 = body.rotation.eulerAngles;
                 float x = t.anchoredPosition3D.x;
-                float z = t.anchoredPosition3D.y;
-                z = z + 0.25f * r;
-                if (z > r) { z = -2 * r + z; }
-                Vector2 v = new Vector2(x, z);
+                float y = t.anchoredPosition3D.y;
+                y = y + 0.25f * r;
+                if (y > r) { y = -2 * r + y; }
+                Vector2 v = new Vector2(x, y);
                 if (Vector2.Distance(v, Vector2.zero) > r)
                 {
                     float angle = 0;
@@ -111,9 +108,9 @@ public class DirectionPanelController : MonoBehaviour
                         angle = Vector2.Angle(v, Vector2.left) * Mathf.Deg2Rad;
                     }
                     x = x < 0 ? -Mathf.Cos(angle) * r : Mathf.Cos(angle) * r;
-                    z = z < 0 ? -Mathf.Sin(angle) * r : Mathf.Sin(angle) * r;
+                    y = y < 0 ? -Mathf.Sin(angle) * r : Mathf.Sin(angle) * r;
                 }
-                t.anchoredPosition3D = new Vector3(x, z);
+                t.anchoredPosition3D = new Vector3(x, y);
             }
         });
         Down.onClick.AddListener(() =>
@@ -123,15 +120,13 @@ public class DirectionPanelController : MonoBehaviour
             {
                 MeridianController.Instance.InfoImage.gameObject.SetActive(false);
                 MeridianController.Instance.ErrorPanel.SetActive(false);
-                var body = MeridianController.Instance.modelObject.transform;
                 MeridianController.Instance.modelObject.transform.RotateAround(MeridianController.Instance.modelObject.transform.position, Vector3.left, 45);
                 RectTransform t = DirButton.GetComponent<RectTransform>();
-                Vector3 v3 = body.rotation.eulerAngles;
                 float x = t.anchoredPosition3D.x;
-                float z = t.anchoredPosition3D.y;
-                z = z - 0.25f * r;
-                if (z < -r) { z = 2 * r + z; }
-                Vector2 v = new Vector2(x, z);
+                float y = t.anchoredPosition3D.y;
+                y = y - 0.25f * r;
+                if (y < -r) { y = 2 * r + y; }
+                Vector2 v = new Vector2(x, y);
                 if (Vector2.Distance(v, Vector2.zero) > r)
                 {
                     float angle = 0;
@@ -144,9 +139,9 @@ public class DirectionPanelController : MonoBehaviour
                         angle = Vector2.Angle(v, Vector2.left) * Mathf.Deg2Rad;
                     }
                     x = x < 0 ? -Mathf.Cos(angle) * r : Mathf.Cos(angle) * r;
-                    z = z < 0 ? -Mathf.Sin(angle) * r : Mathf.Sin(angle) * r;
+                    y = y < 0 ? -Mathf.Sin(angle) * r : Mathf.Sin(angle) * r;
                 }
-                t.anchoredPosition3D = new Vector3(x, z);
+                t.anchoredPosition3D = new Vector3(x, y);
             }
         });
         Left.onClick.AddListener(() =>
@@ -156,18 +151,16 @@ public class DirectionPanelController : MonoBehaviour
             {
                 MeridianController.Instance.InfoImage.gameObject.SetActive(false);
                 MeridianController.Instance.ErrorPanel.SetActive(false);
-                var body = MeridianController.Instance.modelObject.transform;
                 MeridianController.Instance.modelObject.transform.RotateAround(MeridianController.Instance.modelObject.transform.position, Vector3.up, 45);
                 RectTransform t = DirButton.GetComponent<RectTransform>();
-                Vector3 v3 = body.rotation.eulerAngles;
                 float x = t.anchoredPosition3D.x;
-                float z = t.anchoredPosition3D.y;
+                float y = t.anchoredPosition3D.y;
                 x = x - 0.25f * r;
                 if (x < -r) //如果超出左边
                 {
                     x = 2 * r + x;
                 }
-                Vector2 v = new Vector2(x, z);
+                Vector2 v = new Vector2(x, y);
                 if (Vector2.Distance(v, Vector2.zero) > r)
                 {
                     float angle = 0;
@@ -180,9 +173,9 @@ public class DirectionPanelController : MonoBehaviour
                         angle = Vector2.Angle(v, Vector2.left) * Mathf.Deg2Rad;
                     }
                     x = x < 0 ? -Mathf.Cos(angle) * r : Mathf.Cos(angle) * r;
-                    z = z < 0 ? -Mathf.Sin(angle) * r : Mathf.Sin(angle) * r;
+                    y = y < 0 ? -Mathf.Sin(angle) * r : Mathf.Sin(angle) * r;
                 }
-                t.anchoredPosition3D = new Vector3(x, z);
+                t.anchoredPosition3D = new Vector3(x, y);
             }
         });
         Right.onClick.AddListener(() =>
@@ -192,15 +185,13 @@ public class DirectionPanelController : MonoBehaviour
             {
                 MeridianController.Instance.InfoImage.gameObject.SetActive(false);
                 MeridianController.Instance.ErrorPanel.SetActive(false);
-                var body = MeridianController.Instance.modelObject.transform;
                 MeridianController.Instance.modelObject.transform.RotateAround(MeridianController.Instance.modelObject.transform.position, Vector3.down, 45);
                 RectTransform t = DirButton.GetComponent<RectTransform>();
-                Vector3 v3 = body.rotation.eulerAngles;
                 float x = t.anchoredPosition3D.x;
-                float z = t.anchoredPosition3D.y;
+                float y = t.anchoredPosition3D.y;
                 x = x + 0.25f * r;
                 if (x > r) { x = -2 * r + x; }
-                Vector2 v = new Vector2(x, z);
+                Vector2 v = new Vector2(x, y);
                 if (Vector2.Distance(v, Vector2.zero) > r)
                 {
                     float angle = 0;
@@ -213,9 +204,9 @@ public class DirectionPanelController : MonoBehaviour
                         angle = Vector2.Angle(v, Vector2.left) * Mathf.Deg2Rad;
                     }
                     x = x < 0 ? -Mathf.Cos(angle) * r : Mathf.Cos(angle) * r;
-                    z = z < 0 ? -Mathf.Sin(angle) * r : Mathf.Sin(angle) * r;
+                    y = y < 0 ? -Mathf.Sin(angle) * r : Mathf.Sin(angle) * r;
                 }
-                t.anchoredPosition3D = new Vector3(x, z);
+                t.anchoredPosition3D = new Vector3(x, y);
             }
         });
     }
@@ -241,12 +232,12 @@ public class DirectionPanelController : MonoBehaviour
             if (LookAtButton.enabled) { LookAtButton.enabled = false; }
             if (DirButton.enabled) { DirButton.enabled = false; }
         }
-        float r = Screen.height * (100.0f / 662.0f);
-        if (r < 100)
+        float size = Screen.height * (100.0f / 662.0f);
+        if (size < 100)
         {
-            r = 100;
+            size = 100;
         }
-        if (GetComponent<RectTransform>().rect.height != r)
+        if (GetComponent<RectTransform>().rect.height != size)
         {
             layout();
         }

@@ -39,12 +39,11 @@ public class ErrPanelController : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        float by = Screen.height * (35.7f / 667.0f);
-        float width = by * 5.7f;
+        float height = Screen.height * (35.7f / 667.0f);
+        float width = height * 5.7f;
         float y = -Screen.height * (191.0f / 667.0f);
         RectTransform rect = GetComponent<RectTransform>();
         float tx = -width * (14.0f / 143.0f);
-        float height = by;
         rect.sizeDelta = new Vector2(width, height);
         rect.anchoredPosition3D = new Vector3(0, y);
         T.rectTransform.anchoredPosition3D = new Vector3(tx, 0);

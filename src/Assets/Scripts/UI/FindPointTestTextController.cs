@@ -73,13 +73,12 @@ public class FindPointTestTextController : MonoBehaviour, IPointerClickHandler
                 BgLogoController.Instance.gameObject.SetActive(true);
                 TitlePanelController.Instance.T1.text = "请准确找出";
                 Shader stdshder = Shader.Find(MeridianController.StdShaderName);
-                Shader TransparentShader = Shader.Find(MeridianController.TransparentShareName);
                 AlmeVel.Each(MeridianController.Instance.modelObject, true, er =>
                 {
-                    MeshRenderer renderers = er.item.GetComponent<MeshRenderer>();
-                    if (renderers && er.item.name.StartsWith("Body"))
+                    MeshRenderer meshRenderer = er.item.GetComponent<MeshRenderer>();
+                    if (meshRenderer && er.item.name.StartsWith("Body"))
                     {
-                        Material[] materials = renderers.materials;
+                        Material[] materials = meshRenderer.materials;
                         foreach (Material material in materials)
                         {
                             Color oldc = material.GetColor("_Color");
