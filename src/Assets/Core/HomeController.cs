@@ -104,23 +104,23 @@ public class HomeController : MonoBehaviour
 		float w = Screen.width - (294f / Width) * Screen.width * 2;
 		float h = Screen.height - y - xCell;
 
-		int column = 2;
+		int rows = 2;
 
 		//Cell 宽度适配
-		float w3 = w / 4.142857f;
-		float cellspacing_x = 0.5714286f * w3;
-		float cellspacing_y = 0.1552795f * w3;
+		float cellW = w / 4.142857f;
+		float cellspacing_x = 0.5714286f * cellW;
+		float cellspacing_y = 0.1552795f * cellW;
 
-		float minwidth = w3 * 3 + 0.5714286f * w3 * 2;//能支持横向排列3个cell的最小宽度
-		float minwidth2 = w3 * 2 + 0.5714286f * w3;//能支持横向排列2个cell的最小宽度
-		float minwidth3 = w3;//能支持横向排列1个cell的最小宽度
+		float minwidth = cellW * 3 + 0.5714286f * cellW * 2;//能支持横向排列3个cell的最小宽度
+		float minwidth2 = cellW * 2 + 0.5714286f * cellW;//能支持横向排列2个cell的最小宽度
+		float minwidth3 = cellW;//能支持横向排列1个cell的最小宽度
 
-		if (w3 < 161) {
-			w3 = 161;
+		if (cellW < 161) {
+			cellW = 161;
 				
-			minwidth = w3 * 3 + 0.5714286f * w3 * 2;//能支持横向排列3个cell的最小宽度
-			minwidth2 = w3 * 2 + 0.5714286f * w3;//能支持横向排列2个cell的最小宽度
-			minwidth3 = w3;//能支持横向排列1个cell的最小宽度
+			minwidth = cellW * 3 + 0.5714286f * cellW * 2;//能支持横向排列3个cell的最小宽度
+			minwidth2 = cellW * 2 + 0.5714286f * cellW;//能支持横向排列2个cell的最小宽度
+			minwidth3 = cellW;//能支持横向排列1个cell的最小宽度
 
 			if (w < minwidth && w > minwidth2) { //如果刚好屏幕不足一行以三个cell进行平铺的 就制造间距
 				float x = minwidth2 + 10; //加10
@@ -128,7 +128,7 @@ public class HomeController : MonoBehaviour
 				if (x != w) {
 					Debug.Log ("===> 横向只能排列两个cell");
 					w = x;
-					column = 3;
+					rows = 3;
 				}
 			} else if ((w < minwidth2 && w > minwidth3) || (w <= minwidth3)) {
 				float x = minwidth3 + 10; //加10
@@ -136,7 +136,7 @@ public class HomeController : MonoBehaviour
 				if (x != w) {
 					Debug.Log ("===> 横向只能排列一个cell");
 					w = x;
-					column = 6;
+					rows = 6;
 				}
 			}
 
@@ -145,20 +145,20 @@ public class HomeController : MonoBehaviour
 
 		//Cell高度适配
 		float high = (41.0f / Height * Screen.height);
-		float w4 = w3 + cellspacing_y + high;
+		float cellH = cellW + cellspacing_y + high;
 			
 		scrollRT.sizeDelta = new Vector2 (w, h);
 			
 		//ContentPanel宽高计算
-		float contentRow = column * w4 + (column - 1) * cellspacing_y;
+		float contentHeight = rows * cellH + (rows - 1) * cellspacing_y;
 			
 		RectTransform contentRT = ContentPanel.GetComponent<RectTransform> ();
-		contentRT.sizeDelta = new Vector2 (contentRT.sizeDelta.x, contentRow);
+		contentRT.sizeDelta = new Vector2 (contentRT.sizeDelta.x, contentHeight);
 			
-		if (contentRow < h) {
-			h = contentRow;
-			scrollRT.sizeDelta = new Vector2 (scrollRT.sizeDelta.x, contentRow);
-			y = TitleText.rectTransform.anchoredPosition3D.y - TitleText.preferredHeight - (Screen.height + TitleText.rectTransform.anchoredPosition3D.y - TitleText.preferredHeight) / 2 + contentRow / 2;
+		if (contentHeight < h) {
+			h = contentHeight;
+			scrollRT.sizeDelta = new Vector2 (scrollRT.sizeDelta.x, contentHeight);
+			y = TitleText.rectTransform.anchoredPosition3D.y - TitleText.preferredHeight - (Screen.height + TitleText.rectTransform.anchoredPosition3D.y - TitleText.preferredHeight) / 2 + contentHeight / 2;
 			scrollRT.anchoredPosition3D = new Vector3 (0, y, 0);
 		}
 
@@ -192,14 +192,14 @@ public class HomeController : MonoBehaviour
 
 		//Cell UI TEXT  scale计算
 		GridLayoutGroup group = ContentPanel.GetComponent<GridLayoutGroup> ();
-		group.cellSize = new Vector2 (w3, w4);
+		group.cellSize = new Vector2 (cellW, cellH);
 		group.spacing = new Vector2 (cellspacing_x, cellspacing_y);
 		for (int i = 0; i < ContentPanel.transform.childCount; i++) {
 			Transform child = ContentPanel.transform.GetChild (i);
 			RectTransform imageRT = child.Find ("Button").GetComponent<RectTransform> ();
 			RectTransform textRT = child.Find ("Text").GetComponent<RectTransform> ();
 
-			imageRT.sizeDelta = new Vector2 (0, w3);
+			imageRT.sizeDelta = new Vector2 (0, cellW);
 			textRT.sizeDelta = new Vector2 (0, high);
 		}
 	}

@@ -7,10 +7,10 @@ public class HomeItemController : MonoBehaviour
 	void Start ()
 	{
 		transform.Find ("Button").GetComponent<UnityEngine.UI.Button> ().onClick.AddListener (delegate {
-			UnityEngine.UI.Text name=transform.Find("Text").GetComponent<UnityEngine.UI.Text>();
+			UnityEngine.UI.Text nameText=transform.Find("Text").GetComponent<UnityEngine.UI.Text>();
 
-			GameObject.Find("noDestory").GetComponent<NoDestoryController>().SwitchName=name.text;
-			switchSceen(name.text);
+			GameObject.Find("noDestory").GetComponent<NoDestoryController>().SwitchName=nameText.text;
+			switchSceen(nameText.text);
 		});
 	}
 

@@ -19,9 +19,7 @@ public class MainController : MonoBehaviour {
 	//布局
 	private void layout(){
 		float h=Screen.height;
-		float w = 0;
-			
-		w=h *9/16f;//不同分辨率设备适配问题解决
+		float w = h *9/16f;//不同分辨率设备适配问题解决
 
 		if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer) {
 			if (w < Screen.width) {

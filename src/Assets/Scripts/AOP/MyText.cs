@@ -94,44 +94,44 @@ public class MyText : MonoBehaviour {
         
         AlmeVel.LoadResourcesAsync<GameObject>("meridian/" + name, (progress, asset, rr) => {
             if (asset != null) {
-                GameObject maintemp = asset as GameObject;
+                GameObject model = asset as GameObject;
                 Resources.UnloadUnusedAssets();
 
-                List<string> temppp = new List<string>();
+                List<string> pointNames = new List<string>();
 
                 // 经脉
-                Transform jingmai = maintemp.transform.Find("经络");
+                Transform jingmai = model.transform.Find("经络");
                 for (int i = 0; i < jingmai.childCount; i++) {
                     string Meridianname = jingmai.GetChild(i).name;
                     addName(AllMeridiansOnModel, Meridianname);
 
                     // 经络的穴位
-                    Transform temp = maintemp.transform.Find(Meridianname);
-                    for (int j = 0; j < temp.childCount; j++) {
-                        string MeridianPointName = Meridianname + "-" + temp.GetChild(j).name;
+                    Transform meridian = model.transform.Find(Meridianname);
+                    for (int j = 0; j < meridian.childCount; j++) {
+                        string MeridianPointName = Meridianname + "-" + meridian.GetChild(j).name;
                         addName(AllPointsOnModel, MeridianPointName);
-                        temppp.Add(temp.GetChild(j).name);
+                        pointNames.Add(meridian.GetChild(j).name);
                     }
                 }
 
                 // 奇穴
-                jingmai = maintemp.transform.Find("奇穴");
+                jingmai = model.transform.Find("奇穴");
                 for (int i = 0; i < jingmai.childCount; i++) {
                     addName(AllPointsOnModel, jingmai.name + "-" + jingmai.GetChild(i).name);
-                    temppp.Add(jingmai.GetChild(i).name);
+                    pointNames.Add(jingmai.GetChild(i).name);
                 }
 
-                // temppp 每个资源穴位名
+                // pointNames 每个资源穴位名
                 if (common != null) {
                     foreach (string common_item in common) {
-                        bool cb = false;
-                        foreach (string item in temppp) {
+                        bool found = false;
+                        foreach (string item in pointNames) {
                             if ((item == common_item || item.StartsWith(common_item))) {
-                                cb = true;
+                                found = true;
                                 break;
                             }
                         }
-                        if (!cb) {
+                        if (!found) {
                             ErrorInfo.Add("===》 检查常用穴位：" + name+" => "+common_item);
                             Debug.Log("===》 检查常用穴位："+ name + " => "+ common_item);
                         }
@@ -199,8 +199,8 @@ public class MyText : MonoBehaviour {
             l = list2;
         }
 
-        DirectoryInfo direction = new DirectoryInfo(path);
-        FileInfo[] files = direction.GetFiles();
+        DirectoryInfo dir = new DirectoryInfo(path);
+        FileInfo[] files = dir.GetFiles();
         foreach (var item in files) {
             if (item.Extension == ".prefab") {
                 string threeName = item.Name.Replace(item.Extension,string.Empty);

@@ -57,8 +57,8 @@ public class TitlePanelController : MonoBehaviour {
     void Update() {
         // 算出预计控件的总长度与屏幕中线对齐
         float offset = Screen.width * 0.016f;
-        float total = (float)T1.preferredWidth + Panel.GetComponent<RectTransform>().rect.width + offset;
-        float offsetT1X = (float)T1.preferredWidth - total / 2;
+        float total = T1.preferredWidth + Panel.GetComponent<RectTransform>().rect.width + offset;
+        float offsetT1X = T1.preferredWidth - total / 2;
 
         if (offsetT1X > 0) {
             if (offsetT1X != T1.rectTransform.anchoredPosition3D.x) {

@@ -96,14 +96,14 @@ public class UpdateController : MonoBehaviour {
                         // 1 需要更新
                         if (isUp.ToString() == "1") {
                             // 升级类型： 0 强制更新； 1 建议更新
-                            JsonData up_data = jsondata["up_type"];
+                            JsonData up_type = jsondata["up_type"];
                             if (!BgPanel.activeSelf) {
                                 BgPanel.SetActive(true);
                             }
-                            if (up_data != null && up_data.ToString() == "0") {
+                            if (up_type != null && up_type.ToString() == "0") {
                                 NoUpdateButton.gameObject.SetActive(false);
                             }
-                            else if (up_data != null && up_data.ToString() == "1") {
+                            else if (up_type != null && up_type.ToString() == "1") {
                                 NoUpdateButton.gameObject.SetActive(true);
                                 NoUpdateButton.onClick.AddListener(() => {
                                     LaunchController.can = true;
@@ -252,16 +252,16 @@ public class UpdateController : MonoBehaviour {
 
 
         float AToU = 0.01874063f * Screen.width;
-        float Cwidth = width * 0.65f; ;
+        float Cwidth = width * 0.65f;
         float Cheight = TitleHeight * 1.2f;
-        RectTransform temp = UpdateButton.GetComponent<RectTransform>();
-        temp.sizeDelta = new Vector2(Cwidth, Cheight);
-        temp.anchoredPosition3D = new Vector3(0, RolToP,0);
-        float tc = Cheight - AToU;
-        if(tc < 0) {
-            tc = Cheight;
+        RectTransform updateRT = UpdateButton.GetComponent<RectTransform>();
+        updateRT.sizeDelta = new Vector2(Cwidth, Cheight);
+        updateRT.anchoredPosition3D = new Vector3(0, RolToP,0);
+        float textHeight = Cheight - AToU;
+        if(textHeight < 0) {
+            textHeight = Cheight;
         }
-        UpdateButton.GetComponentInChildren<Text>().rectTransform.sizeDelta = new Vector2(0, tc);
+        UpdateButton.GetComponentInChildren<Text>().rectTransform.sizeDelta = new Vector2(0, textHeight);
 
 
         float infoPanelHeight = height - TitleHeight*2 - RolToP*4;

@@ -146,26 +146,26 @@ public class AboutPanelController : MonoBehaviour
 
 		//子按钮内部参数布局的设置
 		Action<Button,float,float> itemLayout=(button,iconW,iconH) => {
-			Image item1 = button.transform.Find ("Image").GetComponent<Image> ();
-			Text item2 = button.transform.Find ("titleText").GetComponent<Text> ();
-			Text item3 = button.transform.Find ("Text").GetComponent<Text> ();
+			Image itemImage = button.transform.Find ("Image").GetComponent<Image> ();
+			Text itemTitle = button.transform.Find ("titleText").GetComponent<Text> ();
+			Text itemText = button.transform.Find ("Text").GetComponent<Text> ();
 
-			float buttonX=0.063253015f*w;
-			float buttonY=iconH/662f*h;
-			float buttonW=iconW/(iconH)*buttonY;
-			item1.rectTransform.sizeDelta = new Vector2 (buttonW,buttonY);
-			item1.rectTransform.anchoredPosition3D= new Vector3(buttonX,0,0);
+			float imageX=0.063253015f*w;
+			float imageH=iconH/662f*h;
+			float imageW=iconW/(iconH)*imageH;
+			itemImage.rectTransform.sizeDelta = new Vector2 (imageW,imageH);
+			itemImage.rectTransform.anchoredPosition3D= new Vector3(imageX,0,0);
 
 			float itemFont=0.018126888f*Screen.height;
-			float item2X=0.13554217f*w;
+			float itemTitleX=0.13554217f*w;
 
-			item2.rectTransform.anchoredPosition3D= new Vector3(item2X,0,0);
-			item2.fontSize=(int)itemFont;
+			itemTitle.rectTransform.anchoredPosition3D= new Vector3(itemTitleX,0,0);
+			itemTitle.fontSize=(int)itemFont;
 
-			float item3X=-(0.23529412f*w);
+			float itemTextX=-(0.23529412f*w);
 
-			item3.rectTransform.anchoredPosition3D= new Vector3(item3X,0,0);
-			item3.fontSize=(int)itemFont;
+			itemText.rectTransform.anchoredPosition3D= new Vector3(itemTextX,0,0);
+			itemText.fontSize=(int)itemFont;
 		};
 
 		itemLayout (PhoneButton, 17, 17);
