@@ -26,11 +26,11 @@ public class MorePanelController : MonoBehaviour
             rt.sizeDelta = new Vector2(Screen.width, Screen.height);
         }
 
-        var rt2 = transform.Find("closeButton").GetComponent<RectTransform>();
+        var closeRt = transform.Find("closeButton").GetComponent<RectTransform>();
         var size = 0.047976013f * Screen.height * 0.7f;
-        if (rt2.rect.height != size)
+        if (closeRt.rect.height != size)
         {
-            rt2.sizeDelta = new Vector2(size, size);
+            closeRt.sizeDelta = new Vector2(size, size);
         }
 
         if (rt.anchoredPosition3D.x != 0 && !close)

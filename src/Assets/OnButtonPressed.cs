@@ -23,8 +23,6 @@ public class OnButtonPressed : MonoBehaviour
     {
         this.drugMove = move;
         var dirButtonRt = GetComponent<RectTransform>();
-        var model = MeridianController.Instance.modelObject;
-        var preModelAngle = model.transform.rotation.eulerAngles;
 
         var r = DirectionPanelController.Instance.r;
 

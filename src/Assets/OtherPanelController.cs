@@ -150,7 +150,7 @@ public class OtherPanelController : MonoBehaviour
             layoutButton(ShareButton);
         if (LookAtButton.gameObject.activeSelf)
             layoutButton(LookAtButton);
-        var btsjW = MeridianController.Instance.BtsjButton.GetComponent<RectTransform>().rect.width;
+        float btsjW;
         var allwidth = 0f;
         if (LookAtButton.gameObject.activeSelf)
             allwidth += LookAtButton.GetComponent<RectTransform>().rect.width + LookAtButton.GetComponent<RectTransform>().anchoredPosition3D.x;

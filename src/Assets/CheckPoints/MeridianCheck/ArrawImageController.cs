@@ -64,12 +64,10 @@ public class ArrawImageController : MonoBehaviour
 		imgRt.sizeDelta = new Vector2(width, height);
 		imgRt.anchoredPosition3D = new Vector3(x, y, 0);
 
-		{
-			float val = 0.13333334f * Screen.width;
-			var heightVal = 0.044977512f * Screen.height;
+		float buttonWidth = 0.13333334f * Screen.width;
+		var buttonHeight = 0.044977512f * Screen.height;
 
-			yesButton.GetComponent<RectTransform>().sizeDelta = new Vector2(val, heightVal);
-		}
+		yesButton.GetComponent<RectTransform>().sizeDelta = new Vector2(buttonWidth, buttonHeight);
 
 	}
 

@@ -22,17 +22,16 @@ public class BackButtonController : MonoBehaviour
 
 	void layout ()
 	{
-		var b = 0.014880952f;
-		float val = -(b * Screen.height);
-		var heightVal = 0.04761905f * Screen.height;
+		float offset = -(0.014880952f * Screen.height);
+		var size = 0.04761905f * Screen.height;
 
-		if(heightVal < 32f)
+		if(size < 32f)
 		{
-			heightVal = 32f;
+			size = 32f;
 		}
 
-		GetComponent<RectTransform>().sizeDelta = new Vector2(heightVal, heightVal);
-		GetComponent<RectTransform>().anchoredPosition3D = new Vector3(-val, val, 0);
+		GetComponent<RectTransform>().sizeDelta = new Vector2(size, size);
+		GetComponent<RectTransform>().anchoredPosition3D = new Vector3(-offset, offset, 0);
 	}
 
 

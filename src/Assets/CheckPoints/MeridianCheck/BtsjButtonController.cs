@@ -51,35 +51,28 @@ public class BtsjButtonController : MonoBehaviour, IPointerEnterHandler, IPointe
 
 	void layout ()
 	{
-		var a = 0.1402634f;
-		float val = a * Screen.height;
+		float height = 0.1402634f * Screen.height;
 
-		if(val < 90f)
+		if(height < 90f)
 		{
-			val = 90f;
+			height = 90f;
 		}
 
-		var b = 0.69711536f;
-		float widthVal = b * val;
+		float width = 0.69711536f * height;
 
-		GetComponent<RectTransform>().sizeDelta = new Vector2(widthVal, val);
+		GetComponent<RectTransform>().sizeDelta = new Vector2(width, height);
 
 		if(Application.platform != RuntimePlatform.Android && Application.platform != RuntimePlatform.IPhonePlayer)
 		{
 			return;
 		}
 
-		{
-			var a2 = 0.14131485f;
-
-			float val2 = a2 * Screen.height;
+		float phoneHeight = 0.14131485f * Screen.height;
 
 
-			var b2 = 0.69711536f;
-			float widthVal2 = b2 * val2;
+		float phoneWidth = 0.69711536f * phoneHeight;
             
-			GetComponent<RectTransform>().sizeDelta = new Vector2(widthVal2, val2);
-		}
+		GetComponent<RectTransform>().sizeDelta = new Vector2(phoneWidth, phoneHeight);
 	}
 	
 	// Update is called once per frame
@@ -111,15 +104,14 @@ public class BtsjButtonController : MonoBehaviour, IPointerEnterHandler, IPointe
 		}
 
 
-        var heightVal = 0.1402634f;
-        float val = heightVal * Screen.height;
+        float height = 0.1402634f * Screen.height;
 
-        if (val < 90f)
+        if (height < 90f)
         {
-            val = 90f;
+            height = 90f;
         }
 
-		if(GetComponent<RectTransform>().rect.height != val)
+		if(GetComponent<RectTransform>().rect.height != height)
 		{
 			layout();
 		}
@@ -213,15 +205,13 @@ public class BtsjButtonController : MonoBehaviour, IPointerEnterHandler, IPointe
 	{
 		yield return new WaitForEndOfFrame();
 
-		RectTransform rt = GetComponent<RectTransform>();
-
 		if(transform.position.x < 0.1f)
 		{
 			transform.position = new Vector3(0,transform.position.y,0);
 		}
 		else
 		{
-			transform.position = Vector3.Lerp(transform.position,new Vector3(0,transform.position.y,0), Time.deltaTime * 10);
+			transform.position = Vector3.Lerp(transform.position,new Vector3(0,transform.position.y,0), Time.deltaTime * speed);
 			StartCoroutine(SnapToLeftEdge());
 		}
 	}
