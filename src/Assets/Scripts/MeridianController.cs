@@ -3224,7 +3224,6 @@ public class MeridianController : MonoBehaviour
             {
                 if (AllSelectableMeridianList.Contains(obj.name))
                 {
-
                     popPanelController.Title_1.text = obj.name;
                     popPanelController.Info_1.text = "信息正在完善中...";
                     popPanelController.Title_2.text = "主治";
@@ -3242,7 +3241,6 @@ public class MeridianController : MonoBehaviour
             {
                 if (AllSelectablePointsList.Contains(obj.name))
                 {
-
                     popPanelController.Title_1.text = obj.name;
                     popPanelController.Info_1.text = "信息正在完善中...";
                     popPanelController.Title_2.text = "主治";

@@ -69,7 +69,6 @@ public class BtsjButtonController : MonoBehaviour, IPointerEnterHandler, IPointe
 
 		float phoneHeight = 0.14131485f * Screen.height;
 
-
 		float phoneWidth = 0.69711536f * phoneHeight;
             
 		GetComponent<RectTransform>().sizeDelta = new Vector2(phoneWidth, phoneHeight);
